@@ -1,0 +1,6 @@
+namespace Meldera.Extensibility.ApiClient.Entities
+{
+    public abstract class ExtraDataItem
+    {
+    }
+}

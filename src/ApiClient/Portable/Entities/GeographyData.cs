@@ -1,0 +1,7 @@
+namespace Meldera.Extensibility.ApiClient.Entities
+{
+    public class GeographyData
+    {
+        public string WellKnownText { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Meldera.Extensibility.ApiClient.Entities
+{
+    public class CheckOutData : LoneWorkerData
+    {
+    }
+}

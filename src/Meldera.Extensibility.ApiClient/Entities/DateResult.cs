@@ -1,0 +1,9 @@
+using System;
+
+namespace Meldera.Extensibility.ApiClient.Entities
+{
+    public class DateResult
+    {
+        public DateTime DateTime { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Meldera.Extensibility.ApiClient.Entities
+{
+    public class DriverAttribute : Attribute
+    {
+        public long DriverId { get; set; }
+    }
+}

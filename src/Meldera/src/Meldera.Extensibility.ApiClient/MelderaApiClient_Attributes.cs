@@ -1,0 +1,151 @@
+using System;
+using Meldera.Extensibility.ApiClient.Entities;
+
+namespace Meldera.Extensibility.ApiClient
+{
+	public partial class MelderaApiClient
+	{
+		/// <summary>
+		///  Returns all existing driver attributes.
+		/// </summary>
+		/// <param name="apiQueryParams">(Optional) The page number, number of records, and sort direction in an ApiQueryParams object. Page defaults to first page. PageSize defaults to the Meldera system maximum. SortDirection defaults to ascending.</param>
+		/// <param name="accessToken">(Optional) The access token to use for the request.</param>
+		public async System.Threading.Tasks.Task<DriverAttribute[]> GetAllDriverAttributesAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
+		{
+			string url = GetUrl(ApiMethods.AllDriverAttributes, apiQueryParams, null);
+			DriverAttribute[] result = await GetAsync<DriverAttribute[]>(accessToken, url, null, apiQueryParams);
+
+			return result;
+		}
+
+		/// <summary>
+		///  Returns an existing driver attribute.
+		/// </summary>
+		/// <param name="driverId">The driver id to retrieve attributes for.</param>
+		/// <param name="apiQueryParams">(Optional) The page number, number of records, and sort direction in an ApiQueryParams object. Page defaults to first page. PageSize defaults to the Meldera system maximum. SortDirection defaults to ascending.</param>
+		/// <param name="accessToken">(Optional) The access token to use for the request.</param>
+		public async System.Threading.Tasks.Task<DriverAttribute[]> GetDriverAttributesAsync(long driverId, ApiQueryParams apiQueryParams = null, string accessToken = null)
+		{
+			string url = GetUrl(ApiMethods.DriverAttributes, apiQueryParams, driverId);
+			DriverAttribute[] result = await GetAsync<DriverAttribute[]>(accessToken, url, null, apiQueryParams);
+
+			return result;
+		}
+
+		/// <summary>
+		/// Adds an attribute of a definition to a driver.
+		/// </summary>
+		/// <param name="attribute">The newly created driver attribute. The ID property will be populated on a successful create.</param>
+		/// <param name="accessToken">(Optional) The access token to use for the request.</param>
+		public async System.Threading.Tasks.Task<DriverAttribute> AddDriverAttributeAsync(DriverAttribute attribute, string accessToken = null)
+		{
+			if (attribute == null) throw new ArgumentNullException("attribute");
+
+			string url = GetUrl(ApiMethods.DriverAttributes, null, attribute.DriverId);
+			DriverAttribute result = await PostAsync<DriverAttribute>(accessToken, url, attribute);
+
+			return result;
+		}
+
+		/// <summary>
+		/// Updates a driver attribute.
+		/// </summary>
+		/// <param name="attribute">The updated driver attribute.</param>
+		/// <param name="accessToken">(Optional) The access token to use for the request.</param>
+		public async System.Threading.Tasks.Task<DriverAttribute> UpdateDriverAttributeAsync(DriverAttribute attribute, string accessToken = null)
+		{
+			if (attribute == null) throw new ArgumentNullException("attribute");
+
+			string url = GetUrl(ApiMethods.DriverAttributes, null, attribute.DriverId);
+			url = AddUrlId(url, attribute.DefinitionId); // Attribute definition ID as unique identifier.
+			DriverAttribute result = await PutAsync<DriverAttribute>(accessToken, url, attribute);
+
+			return result;
+		}
+
+		/// <summary>
+		/// Deletes an attribute.
+		/// </summary>
+		/// <param name="driverId">The driver id attribute to delete</param>
+		/// <param name="attributeDefinitionId">The unique attribute definition ID</param>
+		/// <param name="accessToken">(Optional) The access token to use for the request.</param>
+		public async System.Threading.Tasks.Task RemoveDriverAttributeAsync(long driverId, long attributeDefinitionId, string accessToken = null)
+		{
+			string url = GetUrl(ApiMethods.DriverAttributes, null, driverId);
+			url = AddUrlId(url, attributeDefinitionId); // Attribute definition ID as unique identifier.
+			await DeleteAsync<DriverAttribute>(accessToken, url, null);
+		}
+
+
+		/// <summary>
+		///  Returns all existing geofence attributes.
+		/// </summary>
+		/// <param name="apiQueryParams">(Optional) The page number, number of records, and sort direction in an ApiQueryParams object. Page defaults to first page. PageSize defaults to the Meldera system maximum. SortDirection defaults to ascending.</param>
+		/// <param name="accessToken">(Optional) The access token to use for the request.</param>
+		public async System.Threading.Tasks.Task<GeofenceAttribute[]> GetAllGeofenceAttributesAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
+		{
+			string url = GetUrl(ApiMethods.AllGeofenceAttributes, apiQueryParams, null);
+			GeofenceAttribute[] result = await GetAsync<GeofenceAttribute[]>(accessToken, url, null, apiQueryParams);
+
+			return result;
+		}
+
+		/// <summary>
+		///  Returns an existing geofence attribute.
+		/// </summary>
+		/// <param name="geofenceId">The geofence id to retrieve attributes for.</param>
+		/// <param name="apiQueryParams">(Optional) The page number, number of records, and sort direction in an ApiQueryParams object. Page defaults to first page. PageSize defaults to the Meldera system maximum. SortDirection defaults to ascending.</param>
+		/// <param name="accessToken">(Optional) The access token to use for the request.</param>
+		public async System.Threading.Tasks.Task<GeofenceAttribute[]> GetGeofenceAttributesAsync(long geofenceId, ApiQueryParams apiQueryParams = null, string accessToken = null)
+		{
+			string url = GetUrl(ApiMethods.GeofenceAttributes, apiQueryParams, geofenceId);
+			GeofenceAttribute[] result = await GetAsync<GeofenceAttribute[]>(accessToken, url, null, apiQueryParams);
+
+			return result;
+		}
+
+		/// <summary>
+		/// Adds an attribute of a definition to a geofence.
+		/// </summary>
+		/// <param name="attribute">The newly created geofence attribute. The ID property will be populated on a successful create.</param>
+		/// <param name="accessToken">(Optional) The access token to use for the request.</param>
+		public async System.Threading.Tasks.Task<GeofenceAttribute> AddGeofenceAttributeAsync(GeofenceAttribute attribute, string accessToken = null)
+		{
+			if (attribute == null) throw new ArgumentNullException("attribute");
+
+			string url = GetUrl(ApiMethods.GeofenceAttributes, null, attribute.GeofenceId);
+			GeofenceAttribute result = await PostAsync<GeofenceAttribute>(accessToken, url, attribute);
+
+			return result;
+		}
+
+		/// <summary>
+		/// Updates a geofence attribute.
+		/// </summary>
+		/// <param name="attribute">The updated geofence attribute.</param>
+		/// <param name="accessToken">(Optional) The access token to use for the request.</param>
+		public async System.Threading.Tasks.Task<GeofenceAttribute> UpdateGeofenceAttributeAsync(GeofenceAttribute attribute, string accessToken = null)
+		{
+			if (attribute == null) throw new ArgumentNullException("attribute");
+
+			string url = GetUrl(ApiMethods.GeofenceAttributes, null, attribute.GeofenceId);
+			url = AddUrlId(url, attribute.DefinitionId); // Attribute definition ID as unique identifier.
+			GeofenceAttribute result = await PutAsync<GeofenceAttribute>(accessToken, url, attribute);
+
+			return result;
+		}
+
+		/// <summary>
+		/// Deletes an attribute.
+		/// </summary>
+		/// <param name="geofenceId">The geofence id attribute to delete</param>
+		/// <param name="attributeDefinitionId">The unique attribute definition ID</param>
+		/// <param name="accessToken">(Optional) The access token to use for the request.</param>
+		public async System.Threading.Tasks.Task RemoveGeofenceAttributeAsync(long geofenceId, long attributeDefinitionId, string accessToken = null)
+		{
+			string url = GetUrl(ApiMethods.GeofenceAttributes, null, geofenceId);
+			url = AddUrlId(url, attributeDefinitionId); // Attribute definition ID as unique identifier.
+			await DeleteAsync<GeofenceAttribute>(accessToken, url, null);
+		}
+	}
+}

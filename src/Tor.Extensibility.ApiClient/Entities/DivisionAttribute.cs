@@ -1,0 +1,7 @@
+namespace Meldera.Extensibility.ApiClient.Entities
+{
+    public class DivisionAttribute : Attribute
+    {
+        public long DivisionId { get; set; }
+    }
+}

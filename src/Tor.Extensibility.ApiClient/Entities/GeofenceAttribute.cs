@@ -1,0 +1,7 @@
+namespace Meldera.Extensibility.ApiClient.Entities
+{
+    public class GeofenceAttribute : Attribute
+    {
+        public long GeofenceId { get; set; }
+    }
+}
