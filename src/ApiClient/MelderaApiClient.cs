@@ -6,6 +6,8 @@ using System.Net;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Globalization;
+using System.Runtime.ExceptionServices;
+using Meldera.Extensibility.ApiClient.BusinessLogic;
 using Meldera.Extensibility.ApiClient.Entities;
 using Meldera.Extensibility.ApiClient.Exceptions;
 using Meldera.Extensibility.ApiClient.Internals;
@@ -81,6 +83,8 @@ namespace Meldera.Extensibility.ApiClient
         private TokenUpdater _tokenUpdater;
         private Dictionary<ApiMethods, string> _dataUrls;
         private string _resourceServerUrl;
+        private readonly ApiCallClient _newClient;
+        private readonly ApiCallClient _locationClient;
 
         #endregion
 
@@ -106,6 +110,8 @@ namespace Meldera.Extensibility.ApiClient
             _clientIdentifier = clientIdentifier;
             _clientSecret = clientSecret;
             _clientTimeProvider = new ClientTimeProvider();
+            _newClient = new ApiCallClient(this);
+            _locationClient = _newClient;
 
             InitializeDataUrls();
         }
@@ -140,6 +146,8 @@ namespace Meldera.Extensibility.ApiClient
 
         protected async Task AuthorizeRequestAsync(ApiRequest request, string accessToken = null)
         {
+            if (string.IsNullOrWhiteSpace(accessToken))
+                accessToken = await GetValidAccessTokenAsync().ConfigureAwait(false);
             request.AddHeader("Authorization", "Bearer " + accessToken);
         }
 
@@ -172,7 +180,7 @@ namespace Meldera.Extensibility.ApiClient
                 sw.Stop();
 
                 string text = String.Format("{0} to {1} HTTP {2}: {3} bytes, {4:F2}ms (milliseconds)",
-                    request.Method, request.RequestUri, resp.StatusCode, resp.Data.Length,
+                    request.Method, request.RequestUri, resp.StatusCode, resp.ResponseData.Length,
                     sw.Elapsed.TotalMilliseconds);
 
                 LogInfo(text);
@@ -195,6 +203,74 @@ namespace Meldera.Extensibility.ApiClient
             return resp;
         }
 
+        /// <summary>
+        /// Sends a request and returns the answer; a not-found answer is returned too, any other failure is raised.
+        /// </summary>
+        private async Task<ApiResponse> ReadResponseAsync(ApiRequest request)
+        {
+            ApiResponse resp;
+
+            try
+            {
+                resp = await SendRequestAsync(request).ConfigureAwait(false);
+            }
+            catch (WebException ex)
+            {
+                resp = HandleHttpWebException(ex);
+                if (!IsNotFoundResponse(resp.ResponseData)) throw new ApiResponseException(resp, "Failed to get data");
+            }
+
+            LogResponseData(resp.ResponseData);
+
+            return resp;
+        }
+
+        /// <summary>
+        /// Reads the failed answer that a request's <see cref="WebException"/> carries; with no answer at all, the failure is raised.
+        /// </summary>
+        private static ApiResponse HandleHttpWebException(WebException ex)
+        {
+            var resp = MelderaRequest.GetApiResponse(ex);
+            if (resp == null) ExceptionDispatchInfo.Capture(ex).Throw();
+            return resp;
+        }
+
+        /// <summary>
+        /// Sends a request of the other request styles: a path relative to "api/" is resolved against the resource
+        /// server and the request is authorized (with the automatic token when it has none).
+        /// </summary>
+        internal async Task<ApiResponse> SendApiRequestAsync(ApiRequest request)
+        {
+            if (!request.RequestUri.IsAbsoluteUri)
+                request.RequestUri = new Uri(_resourceServerUrl + request.RequestUri.OriginalString);
+
+            await AuthorizeRequestAsync(request, request.AccessToken).ConfigureAwait(false);
+            return await ReadResponseAsync(request).ConfigureAwait(false);
+        }
+
+        /// <summary>
+        /// Sends a request as <see cref="SendApiRequestAsync(ApiRequest)"/> does and parses the answer.
+        /// </summary>
+        internal async Task<T> SendApiRequestAsync<T>(ApiRequest request) where T : class
+        {
+            var response = await SendApiRequestAsync(request).ConfigureAwait(false);
+            return ParseAnswer<T>(request, response);
+        }
+
+        /// <summary>
+        /// Checks an <see cref="ApiStatusResult"/> answer when one is expected, else parses the answer as <typeparamref name="T"/>.
+        /// </summary>
+        private T ParseAnswer<T>(ApiRequest request, ApiResponse response) where T : class
+        {
+            if (typeof(T) == typeof(ApiStatusResult))
+            {
+                HandleApiStatusResult(request, response);
+                return default(T);
+            }
+
+            return ParseJsonNew<T>(request, response);
+        }
+
         private ApiRequest PrepareGetRequest(string accessToken, string url, string id,
             Dictionary<string, string> queryParams, Dictionary<string, string> customHeaders)
         {
@@ -208,9 +284,9 @@ namespace Meldera.Extensibility.ApiClient
             }
             else
             {
-                string idAppend = !string.IsNullOrWhiteSpace(id) ? AddUrlId(url, id) : string.Empty;
+                string idAppend = !string.IsNullOrWhiteSpace(id) ? AddUrlId(url, id) : url;
                 string queryStringUrl = ToQueryStringUrl(queryParams);
-                finalUrl = url + idAppend + queryStringUrl;
+                finalUrl = idAppend + queryStringUrl;
             }
             var request = GetAuthorizedRequest(finalUrl, accessToken);
             if (customHeaders != null)
@@ -235,7 +311,7 @@ namespace Meldera.Extensibility.ApiClient
             return string.Join("&", list);
         }
 
-        protected static string ToQueryStringUrl(Dictionary<string, string> nvc)
+        protected internal static string ToQueryStringUrl(Dictionary<string, string> nvc)
         {
             if (nvc == null || nvc.Count == 0)
                 return string.Empty;
@@ -282,26 +358,14 @@ namespace Meldera.Extensibility.ApiClient
         private async Task<string> GetAsyncImpl(string accessToken, string url, string id = null, Dictionary<string, string> queryParams = null, Dictionary<string, string> customHeaders = null)
         {
             var request = PrepareGetRequest(accessToken, url, id, queryParams, customHeaders);
-            ApiResponse resp;
+            var resp = await ReadResponseAsync(request).ConfigureAwait(false);
 
-            try
-            {
-                resp = await SendRequestAsync(request).ConfigureAwait(false);
-            }
-            catch (WebException ex)
-            {
-                resp = HandleHttpWebException(ex);
-                if (!IsNotFoundResponse(resp.Data)) throw new ApiResponseException(resp, "Failed to get data");
-            }
-
-            LogResponseData(resp.Data);
-
-            return resp.Data;
+            return resp.ResponseData;
         }
 
-        public ConfiguredTaskAwaitable<T> GetAsync<T>(string accessToken, string url, long? id = null, ApiQueryParams apiQueryParams = null) where T : class
+        public Task<T> GetAsync<T>(string accessToken, string url, long? id = null, ApiQueryParams apiQueryParams = null) where T : class
         {
-            return GetAsyncImpl<T>(accessToken, url, id, apiQueryParams).ConfigureAwait(false);
+            return GetAsyncImpl<T>(accessToken, url, id, apiQueryParams);
         }
 
         private async Task<T> GetAsyncImpl<T>(string accessToken, string url, long? id = null, ApiQueryParams apiQueryParams = null) where T : class
@@ -313,8 +377,11 @@ namespace Meldera.Extensibility.ApiClient
                 customHeaders = apiQueryParams.ToCustomHeaders();
             }
             var idString = id.HasValue ? id.Value.ToString(CultureInfo.InvariantCulture) : null;
-            var response = await GetAsyncImpl(accessToken, url, idString, queryParams, customHeaders).ConfigureAwait(false);
-            return Deserialize<T>(response);
+            if (string.IsNullOrWhiteSpace(accessToken))
+                accessToken = await GetValidAccessTokenAsync().ConfigureAwait(false);
+
+            var request = PrepareGetRequest(accessToken, url, idString, queryParams, customHeaders);
+            return ParseAnswer<T>(request, await ReadResponseAsync(request).ConfigureAwait(false));
         }
         #endregion
 
@@ -328,24 +395,12 @@ namespace Meldera.Extensibility.ApiClient
         {
             var request = PrepareRequest(accessToken, url, json, RequestMethod.Post);
             var resp = await SendRequestAsync(request).ConfigureAwait(false);
-            return resp.Data;
+            return resp.ResponseData;
         }
 
-        public ConfiguredTaskAwaitable<T> PostAsync<T>(string accessToken, string url, object obj) where T : class
+        public Task<T> PostAsync<T>(string accessToken, string url, object obj = null) where T : class
         {
-            return PostAsyncImpl<T>(accessToken, url, obj).ConfigureAwait(false);
-        }
-
-        private async Task<T> PostAsyncImpl<T>(string accessToken, string url, object obj) where T : class
-        {
-            string request = Serialize(obj);
-
-            if (request != null)
-            {
-                var response = await PostAsync(accessToken, url, request);
-                return Deserialize<T>(response);
-            }
-            throw new ApiConnectionException(url, new ApiRequest(), new ApiRequest(), "Failed to serialize the object");
+            return SendAsync<T>(accessToken, url, obj, RequestMethod.Post);
         }
 
         public ConfiguredTaskAwaitable<string> PostAsync(string accessToken, string url, object obj)
@@ -368,7 +423,7 @@ namespace Meldera.Extensibility.ApiClient
         {
             var request = PrepareRequest(accessToken, url, json, RequestMethod.Put);
             var resp = await SendRequestAsync(request).ConfigureAwait(false);
-            return resp.Data;
+            return resp.ResponseData;
         }
 
         public ConfiguredTaskAwaitable<string> PutAsync(string accessToken, string url, object obj)
@@ -380,23 +435,6 @@ namespace Meldera.Extensibility.ApiClient
             return PutAsync(accessToken, url, json);
         }
 
-        public ConfiguredTaskAwaitable<T> PutAsync<T>(string accessToken, string url, object obj) where T : class
-        {
-            return PutAsyncImpl<T>(accessToken, url, obj).ConfigureAwait(false);
-        }
-
-        private async Task<T> PutAsyncImpl<T>(string accessToken, string url, object obj) where T : class
-        {
-            string request = Serialize(obj);
-
-            if (request != null)
-            {
-                var response = await PutAsync(accessToken, url, request);
-                return Deserialize<T>(response);
-            }
-
-            throw new ApiConnectionException(url, new ApiRequest(), new ApiRequest(), "Failed to serialize the object");
-        }
         #endregion
 
         #region DeleteAsync
@@ -427,37 +465,6 @@ namespace Meldera.Extensibility.ApiClient
             return request;
         }
 
-        public ConfiguredTaskAwaitable<string> DeleteAsync(string accessToken, string url, string data)
-        {
-            return DeleteAsyncImpl(accessToken, url, data).ConfigureAwait(false);
-        }
-
-        private async Task<string> DeleteAsyncImpl(string accessToken, string url, string json)
-        {
-            var request = PrepareRequest(accessToken, url, json, RequestMethod.Delete);
-            var resp = await SendRequestAsync(request).ConfigureAwait(false);
-            return resp.Data;
-        }
-
-        public ConfiguredTaskAwaitable<T> DeleteAsync<T>(string accessToken, string url, object obj) where T : class
-        {
-            return DeleteAsyncImpl<T>(accessToken, url, obj).ConfigureAwait(false);
-        }
-
-        private async Task<T> DeleteAsyncImpl<T>(string accessToken, string url, object obj) where T : class
-        {
-            string request = Serialize(obj);
-
-            if (request != null)
-            {
-                var response = await DeleteAsync(accessToken, url, request);
-                return Deserialize<T>(response);
-            }
-            else
-            {
-                throw new ApiConnectionException(url, new ApiRequest(), new ApiRequest(), "Failed to serialize the object");
-            }
-        }
         #endregion
         #endregion
 
@@ -492,68 +499,6 @@ namespace Meldera.Extensibility.ApiClient
         {
             return await GetValidAccessTokenAsync();
         }
-
-        protected async Task<string> GetValidAccessTokenAsync()
-        {
-            using (await _tokenLocker.LockAsync())
-            {
-                MelderaAccessToken newToken = null;
-                var validToken = await GetValidAccessTokenImplAsync();
-
-                if (validToken == null)
-                {
-                    var existentToken = _tokenUpdater.GetExistentTokenFromStorageOrNull();
-                    newToken = await CreateNewAccessTokenAsync(existentToken);
-                }
-
-                validToken = validToken ?? newToken;
-                _tokenUpdater.PutTokenToStorage(validToken);
-                return validToken.AccessToken;
-            }
-        }
-
-        private async Task<MelderaAccessToken> GetValidAccessTokenImplAsync()
-        {
-            var existentToken = _tokenUpdater.GetExistentTokenFromStorageOrNull();
-#pragma warning disable 168
-            // Note that we support previous behavior and fall back on machine time if there is 
-            // any exceptions related to Time API
-            try
-            {
-                if (existentToken != null)
-                    _tokenUpdater.SynchronizeTimeIfNeeded(existentToken);
-            }
-            catch (Exception x)
-            {
-                // ignored
-            }
-
-            try
-            {
-                var tokenReadyForRenewal = _tokenUpdater.TestForCorrectTokenAndReturnTokenIfItNeedsRenewal(existentToken);
-
-                // We have valid token and don't need to renew it
-                if (tokenReadyForRenewal == null) return existentToken;
-
-                var renewedToken = await _tokenUpdater.RenewTokenAsync(tokenReadyForRenewal, TakeApiRootDivisionIdFromToken(existentToken));
-
-                return renewedToken ?? existentToken;
-            }
-            catch (Exception exc)
-            {
-                bool wasTokenCompromisedByThirdParty;
-                var newToken = _tokenUpdater.OnException(existentToken, exc, out wasTokenCompromisedByThirdParty);
-                _tokenUpdater.PutTokenToStorage(newToken);
-
-                // Access to REST API from third-parties was revoked for this client!
-                if (wasTokenCompromisedByThirdParty && _accessRevokedDelegate != null)
-                    _accessRevokedDelegate();
-
-                return null;
-            }
-#pragma warning restore 168
-        }
-
 
         private Task<MelderaAccessToken> CreateNewAccessTokenAsync(MelderaAccessToken existentToken)
         {
@@ -660,6 +605,10 @@ namespace Meldera.Extensibility.ApiClient
                 { ApiMethods.TerminalsUpdatePost, "Terminals" },
                 { ApiMethods.MapItems, "MapItems" },
                 { ApiMethods.Blobs, "Blobs" },
+                { ApiMethods.GeofenceAttributesImport, "Geofences/Attributes/Import" },
+                { ApiMethods.ToDate, "proc/ToDate" },
+                { ApiMethods.BusDateIndex, "proc/BusDate" },
+                { ApiMethods.PeakDateIndex, "proc/PeakDate" },
             };
         }
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Meldera.Extensibility.ApiClient.Entities;
-using Meldera.Extensibility.ApiClient.Extensions;
 
 namespace Meldera.Extensibility.ApiClient
 {

@@ -95,6 +95,12 @@ namespace Meldera.Extensibility.ApiClient
 
         public string ContentDescription { get; set; }
 
+        public string OrderBy { get; set; }
+
+        public string SelectList { get; set; }
+
+        public string WhereClause { get; set; }
+
         internal bool DivisionIdAsQueryStringParam
         {
             get { return _divisionIdAsQueryStringParam; }

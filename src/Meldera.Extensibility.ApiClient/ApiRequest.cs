@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
+using System.Net.Http;
 
 namespace Meldera.Extensibility.ApiClient
 {
@@ -18,11 +20,50 @@ namespace Meldera.Extensibility.ApiClient
             AddHeader("response-type", "application/json");
         }
 
+        /// <summary>
+        /// A GET request of a path relative to the resource server's "api/" (or of an absolute URL), with the query
+        /// string and headers of <paramref name="apiQueryParams"/> and its division as the leading path segment.
+        /// </summary>
+        public ApiRequest(string path, ApiQueryParams apiQueryParams = null) : this()
+        {
+            if (apiQueryParams != null)
+            {
+                if (apiQueryParams.DivisionId.HasValue)
+                    path = apiQueryParams.DivisionId.Value.ToString(CultureInfo.InvariantCulture) + "/" + path;
+
+                path += MelderaApiClient.ToQueryStringUrl(apiQueryParams.ToQueryParams());
+                foreach (var header in apiQueryParams.ToCustomHeaders())
+                    AddHeader(header.Key, header.Value);
+            }
+
+            RequestUri = new Uri(path, UriKind.RelativeOrAbsolute);
+        }
+
+        /// <summary>
+        /// A request of an absolute URL; with no access token, the client's automatic token is used.
+        /// </summary>
+        public ApiRequest(HttpMethod method, string url, string accessToken) : this()
+        {
+            Method = method.Method;
+            RequestUri = new Uri(url);
+            AccessToken = accessToken;
+        }
+
         public Uri RequestUri { get; set; }
 
         public string Method { get; set; }
 
         public string ContentType { get; set; }
+
+        /// <summary>
+        /// How long the request may take.
+        /// </summary>
+        public TimeSpan Timeout { get; set; } = TimeSpan.FromMinutes(5);
+
+        /// <summary>
+        /// The access token to authorize the request with; null takes the client's automatic token.
+        /// </summary>
+        internal string AccessToken { get; set; }
 
         public void AddHeader(string name, string value)
         {
@@ -55,5 +96,13 @@ namespace Meldera.Extensibility.ApiClient
         }
 
         public string RequestData { get; set; }
+
+        /// <summary>
+        /// Creates the HTTP request that sends this request.
+        /// </summary>
+        public MelderaRequest CreateRequest()
+        {
+            return new MelderaRequest(this);
+        }
     }
 }

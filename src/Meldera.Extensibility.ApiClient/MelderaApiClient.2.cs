@@ -55,13 +55,13 @@ namespace Meldera.Extensibility.ApiClient
 
         public async Task<GeofenceAttribute> GetGeofenceAttributeAsync(string accessToken, long geofenceId, long attributeDefinitionId)
         {
-            string url = this.AddUrlId(this.GetUrl(ApiMethods.GeofenceAttribute, geofenceId: geofenceId), attributeDefinitionId);
+            string url = this.AddUrlId(this.GetUrl(ApiMethods.GeofenceAttribute, extraId: geofenceId), attributeDefinitionId);
             return await this.GetAsync<GeofenceAttribute>(accessToken, url);
         }
 
         public async Task DeleteGeofenceAttributeAsync(string accessToken, long geofenceId, long attributeDefinitionId)
         {
-            string url = this.AddUrlId(this.GetUrl(ApiMethods.GeofenceAttribute, geofenceId: geofenceId), attributeDefinitionId);
+            string url = this.AddUrlId(this.GetUrl(ApiMethods.GeofenceAttribute, extraId: geofenceId), attributeDefinitionId);
             await this.DeleteAsync<ApiStatusResult>(accessToken, url).ConfigureAwait(false);
         }
 

@@ -50,7 +50,7 @@ namespace Meldera.Extensibility.ApiClient
             if (attribute == null)
                 throw new ArgumentNullException("attribute");
 
-            string url = this.GetUrl(ApiMethods.AssetAttribute, null, attribute.AssetId);
+            string url = this.GetUrl(ApiMethods.AssetAttribute, (ApiQueryParams)null, attribute.AssetId);
 
             return await this.PostAsync<AssetAttribute>(accessToken, url, attribute).ConfigureAwait(false);
         }
@@ -70,7 +70,7 @@ namespace Meldera.Extensibility.ApiClient
             if (attribute == null)
                 throw new ArgumentNullException("attribute");
             
-            string url   = this.AddUrlId(this.GetUrl(ApiMethods.AssetAttribute, null, attribute.AssetId), attribute.DefinitionId);
+            string url   = this.AddUrlId(this.GetUrl(ApiMethods.AssetAttribute, (ApiQueryParams)null, attribute.AssetId), attribute.DefinitionId);
 
             return await this.PutAsync<AssetAttribute>(accessToken, url, attribute).ConfigureAwait(false);
         }
@@ -84,7 +84,7 @@ namespace Meldera.Extensibility.ApiClient
         /// <param name="accessToken">The access token used for the request.</param>
         public async Task DeleteAssetAttribute (long assetId, long attributeDefinitionId, string accessToken)
         {
-            string url = this.AddUrlId(this.GetUrl(ApiMethods.AssetAttribute, null, assetId), attributeDefinitionId);
+            string url = this.AddUrlId(this.GetUrl(ApiMethods.AssetAttribute, (ApiQueryParams)null, assetId), attributeDefinitionId);
 
             await this.DeleteAsync<ApiStatusResult>(accessToken, url, null).ConfigureAwait(false);
         }
@@ -109,7 +109,7 @@ namespace Meldera.Extensibility.ApiClient
         /// </returns>
         public async Task<DivisionAttribute[]> GetDivisionAttributes (ApiQueryParams apiQueryParams, string accessToken)
         {
-            var url = this.GetUrl(ApiMethods.DivisionAttributes, apiQueryParams, null);
+            var url = this.GetUrl(ApiMethods.DivisionsAttributes, apiQueryParams, null);
 
             return await this.GetAsync<DivisionAttribute[]>(accessToken, url, null, apiQueryParams).ConfigureAwait(false);
         }
@@ -149,7 +149,7 @@ namespace Meldera.Extensibility.ApiClient
             if (attribute == null)
                 throw new ArgumentNullException("attribute");
 
-            string url = this.GetUrl(ApiMethods.DivisionAttribute, null, attribute.DivisionId);
+            string url = this.GetUrl(ApiMethods.DivisionAttribute, (ApiQueryParams)null, attribute.DivisionId);
 
             return await this.PostAsync<DivisionAttribute>(accessToken, url, attribute).ConfigureAwait(false);
         }
@@ -169,7 +169,7 @@ namespace Meldera.Extensibility.ApiClient
             if (attribute == null)
                 throw new ArgumentNullException("attribute");
             
-            string url   = this.AddUrlId(this.GetUrl(ApiMethods.DivisionAttribute, null, attribute.DivisionId), attribute.DefinitionId);
+            string url   = this.AddUrlId(this.GetUrl(ApiMethods.DivisionAttribute, (ApiQueryParams)null, attribute.DivisionId), attribute.DefinitionId);
 
             return await this.PutAsync<DivisionAttribute>(accessToken, url, attribute).ConfigureAwait(false);
         }
@@ -183,7 +183,7 @@ namespace Meldera.Extensibility.ApiClient
         /// <param name="accessToken">The access token used for the request.</param>
         public async Task DeleteDivisionAttribute (long divisionId, long attributeDefinitionId, string accessToken)
         {
-            string url = this.AddUrlId(this.GetUrl(ApiMethods.DivisionAttribute, null, divisionId), attributeDefinitionId);
+            string url = this.AddUrlId(this.GetUrl(ApiMethods.DivisionAttribute, (ApiQueryParams)null, divisionId), attributeDefinitionId);
 
             await this.DeleteAsync<ApiStatusResult>(accessToken, url, null).ConfigureAwait(false);
         }

@@ -9,22 +9,21 @@ namespace Meldera.Extensibility.ApiClient
     /// </summary>
     public partial class MelderaApiClient
     {
-        internal async Task<T> PutAsync<T>(string accessToken, string url, object obj) where T : class
+        internal Task<T> PutAsync<T>(string accessToken, string url, object obj) where T : class
+        {
+            return SendAsync<T>(accessToken, url, obj, RequestMethod.Put);
+        }
+
+        private async Task<T> SendAsync<T>(string accessToken, string url, object obj, RequestMethod method) where T : class
         {
             if (string.IsNullOrWhiteSpace(accessToken))
                 accessToken = await GetValidAccessTokenAsync().ConfigureAwait(false);
             
-            var request = PrepareRequest(accessToken, url, Serialize(obj), RequestMethod.Put);
+            var request = PrepareRequest(accessToken, url, Serialize(obj), method);
 
-            var response = await SendRequestAsync(request, false).ConfigureAwait(false);
+            var response = await ReadResponseAsync(request).ConfigureAwait(false);
 
-            if (typeof(T) == typeof(ApiStatusResult))
-            {
-                HandleApiStatusResult(request, response);
-                return default(T);
-            }
-            
-            return ParseJsonNew<T>(request, response);
+            return ParseAnswer<T>(request, response);
         }
 
         internal async Task<string> DeleteAsync(string accessToken, string url, string json)
@@ -39,14 +38,14 @@ namespace Meldera.Extensibility.ApiClient
             return response.ResponseData;
         }
 
-        internal async Task<T> DeleteAsync<T>(string accessToken, string url, object obj) where T : class
+        internal async Task<T> DeleteAsync<T>(string accessToken, string url, object obj = null) where T : class
         {
             if (string.IsNullOrWhiteSpace(accessToken))
                 accessToken = await GetValidAccessTokenAsync();
             
             var request = PrepareRequest(accessToken, url, Serialize(obj), RequestMethod.Delete);
 
-            var response = await SendRequestAsync(request, false);
+            var response = await ReadResponseAsync(request);
 
             if (typeof(T) == typeof(ApiStatusResult))
             {

@@ -34,7 +34,7 @@ namespace Meldera.Extensibility.ApiClient
         {
             if(odometerData == null) throw new ArgumentNullException(nameof(odometerData));
 
-            string url = GetUrl(ApiMethods.AssetVirtualOdometer, assetId:assetId);
+            string url = GetUrl(ApiMethods.AssetVirtualOdometer, extraId: assetId);
             await PutAsync<ApiStatusResult>(accessToken, url, odometerData);
         }
 
@@ -45,7 +45,7 @@ namespace Meldera.Extensibility.ApiClient
         {
             if(hourmeterData == null) throw new ArgumentNullException(nameof(hourmeterData));
 
-            string url = GetUrl(ApiMethods.AssetVirtualHourmeter, assetId:assetId);
+            string url = GetUrl(ApiMethods.AssetVirtualHourmeter, extraId: assetId);
             await PutAsync<ApiStatusResult>(accessToken, url, hourmeterData);
         }
 

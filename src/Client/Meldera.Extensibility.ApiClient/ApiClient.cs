@@ -6,7 +6,6 @@ using System.Net.Http.Headers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Meldera.Extensibility.ApiClient.Entities;
-using Meldera.Extensibility.ApiClient.Extensions;
 
 namespace Meldera.Extensibility.ApiClient
 {

@@ -38,8 +38,8 @@ namespace Meldera.Extensibility.ApiClient
 		/// <exception cref="ArgumentException"><i>serialNo</i> is null or empty</exception>
 		public async Task<Terminal> GetTerminalAsync(string serialNo, ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
-			var terminals = await GetTerminalsAsync(GetTerminalPrepareQueryParams(serialNo, apiQueryParams), accessToken);
-			return terminals == null ? null : terminals.FirstOrDefault();
+			var requestUriBuilder = new ApiUriBuilder {Path = "Terminals", QueryParams = GetTerminalPrepareQueryParams(serialNo, apiQueryParams)};
+			return await ApiHelpers.HttpGetJsonAsync<Terminal>(_locationClient, requestUriBuilder, accessToken);
 		}
 		
 		/// <summary>
@@ -49,6 +49,7 @@ namespace Meldera.Extensibility.ApiClient
 		/// <param name="accessToken">Access token to use for identification and division authorization</param>
 		public async Task<Terminal[]> GetTerminalsAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
+			if (apiQueryParams != null && !string.IsNullOrWhiteSpace(apiQueryParams.TerminalSerialNo)) throw new InvalidOperationException("Please use GetTerminalAsync method to get single terminal by serial number");
 			var requestUriBuilder = new ApiUriBuilder {Path = "Terminals", QueryParams = apiQueryParams};
 			return await ApiHelpers.HttpGetJsonAsync<Terminal[]>(_locationClient, requestUriBuilder, accessToken);
 		}

@@ -52,7 +52,7 @@ namespace Meldera.Extensibility.ApiClient
     {
       if (checkInData == null) throw new ArgumentNullException("checkInData");
 
-      var url = GetUrl(ApiMethods.CheckIn, assetId: assetId);
+      var url = GetUrl(ApiMethods.CheckIn, extraId: assetId);
       await PostAsync<ApiStatusResult>(accessToken, url, checkInData);
     }
 
@@ -60,7 +60,7 @@ namespace Meldera.Extensibility.ApiClient
     {
       if (checkOutData == null) throw new ArgumentNullException("checkOutData");
 
-      var url = GetUrl(ApiMethods.CheckOut, assetId: assetId);
+      var url = GetUrl(ApiMethods.CheckOut, extraId: assetId);
       await PostAsync<ApiStatusResult>(accessToken, url, checkOutData);
     }
 

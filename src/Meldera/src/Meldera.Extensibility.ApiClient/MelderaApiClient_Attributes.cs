@@ -41,7 +41,7 @@ namespace Meldera.Extensibility.ApiClient
 		{
 			if (attribute == null) throw new ArgumentNullException("attribute");
 
-			string url = GetUrl(ApiMethods.DriverAttributes, null, attribute.DriverId);
+			string url = GetUrl(ApiMethods.DriverAttributes, (ApiQueryParams)null, attribute.DriverId);
 			DriverAttribute result = await PostAsync<DriverAttribute>(accessToken, url, attribute);
 
 			return result;
@@ -56,7 +56,7 @@ namespace Meldera.Extensibility.ApiClient
 		{
 			if (attribute == null) throw new ArgumentNullException("attribute");
 
-			string url = GetUrl(ApiMethods.DriverAttributes, null, attribute.DriverId);
+			string url = GetUrl(ApiMethods.DriverAttributes, (ApiQueryParams)null, attribute.DriverId);
 			url = AddUrlId(url, attribute.DefinitionId); // Attribute definition ID as unique identifier.
 			DriverAttribute result = await PutAsync<DriverAttribute>(accessToken, url, attribute);
 
@@ -71,7 +71,7 @@ namespace Meldera.Extensibility.ApiClient
 		/// <param name="accessToken">(Optional) The access token to use for the request.</param>
 		public async System.Threading.Tasks.Task RemoveDriverAttributeAsync(long driverId, long attributeDefinitionId, string accessToken = null)
 		{
-			string url = GetUrl(ApiMethods.DriverAttributes, null, driverId);
+			string url = GetUrl(ApiMethods.DriverAttributes, (ApiQueryParams)null, driverId);
 			url = AddUrlId(url, attributeDefinitionId); // Attribute definition ID as unique identifier.
 			await DeleteAsync<DriverAttribute>(accessToken, url, null);
 		}
@@ -113,7 +113,7 @@ namespace Meldera.Extensibility.ApiClient
 		{
 			if (attribute == null) throw new ArgumentNullException("attribute");
 
-			string url = GetUrl(ApiMethods.GeofenceAttributes, null, attribute.GeofenceId);
+			string url = GetUrl(ApiMethods.GeofenceAttributes, (ApiQueryParams)null, attribute.GeofenceId);
 			GeofenceAttribute result = await PostAsync<GeofenceAttribute>(accessToken, url, attribute);
 
 			return result;
@@ -128,7 +128,7 @@ namespace Meldera.Extensibility.ApiClient
 		{
 			if (attribute == null) throw new ArgumentNullException("attribute");
 
-			string url = GetUrl(ApiMethods.GeofenceAttributes, null, attribute.GeofenceId);
+			string url = GetUrl(ApiMethods.GeofenceAttributes, (ApiQueryParams)null, attribute.GeofenceId);
 			url = AddUrlId(url, attribute.DefinitionId); // Attribute definition ID as unique identifier.
 			GeofenceAttribute result = await PutAsync<GeofenceAttribute>(accessToken, url, attribute);
 
@@ -143,7 +143,7 @@ namespace Meldera.Extensibility.ApiClient
 		/// <param name="accessToken">(Optional) The access token to use for the request.</param>
 		public async System.Threading.Tasks.Task RemoveGeofenceAttributeAsync(long geofenceId, long attributeDefinitionId, string accessToken = null)
 		{
-			string url = GetUrl(ApiMethods.GeofenceAttributes, null, geofenceId);
+			string url = GetUrl(ApiMethods.GeofenceAttributes, (ApiQueryParams)null, geofenceId);
 			url = AddUrlId(url, attributeDefinitionId); // Attribute definition ID as unique identifier.
 			await DeleteAsync<GeofenceAttribute>(accessToken, url, null);
 		}

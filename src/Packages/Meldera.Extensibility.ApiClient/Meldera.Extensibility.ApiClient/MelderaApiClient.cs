@@ -28,7 +28,7 @@ namespace Meldera.Extensibility.ApiClient
 
         public async Task<DivisionAttribute> CreateDivisionAttributeAsync(DivisionAttribute attribute, string accessToken = null)
         {
-            var request = new ApiRequest($"v1.109.1/divisions/{attribute.DivisionId}/attributes") { Body = Serialize(attribute.GetCreateMessage()) };
+            var request = new ApiRequest($"v1.109.1/divisions/{attribute.DivisionId}/attributes") { RequestData = Serialize(attribute.GetCreateMessage()) };
             var response = await ApiPostRequestAsync(request, accessToken).ConfigureAwait(false);
 
             var responseObject = Deserialize<PerformResult<DivisionAttribute>>(response);
@@ -37,7 +37,7 @@ namespace Meldera.Extensibility.ApiClient
 
         public async Task<DivisionAttribute> UpdateDivisionAttributeAsync(DivisionAttribute attribute, string accessToken = null)
         {
-            var request = new ApiRequest($"v1.109.1/divisions/{attribute.DivisionId}/attributes/{attribute.AttributeDefinitionId}") { Body = Serialize(attribute.GetChangeMessage()) };
+            var request = new ApiRequest($"v1.109.1/divisions/{attribute.DivisionId}/attributes/{attribute.DefinitionId}") { RequestData = Serialize(attribute.GetChangeMessage()) };
             var response = await ApiPutRequestAsync(request, accessToken).ConfigureAwait(false);
 
             var responseObject = Deserialize<PerformResult<DivisionAttribute>>(response);
@@ -62,28 +62,10 @@ namespace Meldera.Extensibility.ApiClient
             return responseObject.Attributes;
         }
 
-        public async Task<DriverAttribute[]> GetDriverAttributesAsync(long driverId, ApiQueryParams apiQueryParams = null, string accessToken = null)
-        {
-            var request = new ApiRequest($"v1.109.1/drivers/{driverId}/attributes", apiQueryParams);
-            var response = await ApiGetRequestAsync(request, accessToken).ConfigureAwait(false);
-
-            var responseObject = Deserialize<GetDriverAttributesResponse>(response);
-            return responseObject.Attributes;
-        }
-
         public async Task<DriverAttribute> CreateDriverAttributeAsync(DriverAttribute attribute, string accessToken = null)
         {
-            var request = new ApiRequest($"v1.109.1/drivers/{attribute.DriverId}/attributes") { Body = Serialize(attribute.GetCreateMessage()) };
+            var request = new ApiRequest($"v1.109.1/drivers/{attribute.DriverId}/attributes") { RequestData = Serialize(attribute.GetCreateMessage()) };
             var response = await ApiPostRequestAsync(request, accessToken).ConfigureAwait(false);
-
-            var responseObject = Deserialize<PerformResult<DriverAttribute>>(response);
-            return responseObject.Result;
-        }
-
-        public async Task<DriverAttribute> UpdateDriverAttributeAsync(DriverAttribute attribute, string accessToken = null)
-        {
-            var request = new ApiRequest($"v1.109.1/drivers/{attribute.DriverId}/attributes/{attribute.AttributeDefinitionId}") { Body = Serialize(attribute.GetChangeMessage()) };
-            var response = await ApiPutRequestAsync(request, accessToken).ConfigureAwait(false);
 
             var responseObject = Deserialize<PerformResult<DriverAttribute>>(response);
             return responseObject.Result;
@@ -107,28 +89,10 @@ namespace Meldera.Extensibility.ApiClient
             return responseObject.Attributes;
         }
 
-        public async Task<GeofenceAttribute[]> GetGeofenceAttributesAsync(long geofenceId, ApiQueryParams apiQueryParams = null, string accessToken = null)
-        {
-            var request = new ApiRequest($"v1.109.1/geofences/{geofenceId}/attributes", apiQueryParams);
-            var response = await ApiGetRequestAsync(request, accessToken).ConfigureAwait(false);
-
-            var responseObject = Deserialize<GetGeofenceAttributesResponse>(response);
-            return responseObject.Attributes;
-        }
-
         public async Task<GeofenceAttribute> CreateGeofenceAttributeAsync(GeofenceAttribute attribute, string accessToken = null)
         {
-            var request = new ApiRequest($"v1.109.1/geofences/{attribute.GeofenceId}/attributes") { Body = Serialize(attribute.GetCreateMessage()) };
+            var request = new ApiRequest($"v1.109.1/geofences/{attribute.GeofenceId}/attributes") { RequestData = Serialize(attribute.GetCreateMessage()) };
             var response = await ApiPostRequestAsync(request, accessToken).ConfigureAwait(false);
-
-            var responseObject = Deserialize<PerformResult<GeofenceAttribute>>(response);
-            return responseObject.Result;
-        }
-
-        public async Task<GeofenceAttribute> UpdateGeofenceAttributeAsync(GeofenceAttribute attribute, string accessToken = null)
-        {
-            var request = new ApiRequest($"v1.109.1/geofences/{attribute.GeofenceId}/attributes/{attribute.AttributeDefinitionId}") { Body = Serialize(attribute.GetChangeMessage()) };
-            var response = await ApiPutRequestAsync(request, accessToken).ConfigureAwait(false);
 
             var responseObject = Deserialize<PerformResult<GeofenceAttribute>>(response);
             return responseObject.Result;
@@ -162,7 +126,7 @@ namespace Meldera.Extensibility.ApiClient
 
         public async Task<MapItem> CreateMapItemAsync(MapItem mapItem, string accessToken = null)
         {
-            var request = new ApiRequest($"v1.109.1/mapitems") { Body = Serialize(mapItem.GetCreateMessage()) };
+            var request = new ApiRequest($"v1.109.1/mapitems") { RequestData = Serialize(mapItem.GetCreateMessage()) };
             var response = await ApiPostRequestAsync(request, accessToken).ConfigureAwait(false);
 
             var responseObject = Deserialize<PerformResult<MapItem>>(response);
@@ -171,7 +135,7 @@ namespace Meldera.Extensibility.ApiClient
 
         public async Task<MapItem> UpdateMapItemAsync(MapItem mapItem, string accessToken = null)
         {
-            var request = new ApiRequest($"v1.109.1/mapitems/{mapItem.Id}") { Body = Serialize(mapItem.GetChangeMessage()) };
+            var request = new ApiRequest($"v1.109.1/mapitems/{mapItem.Id}") { RequestData = Serialize(mapItem.GetChangeMessage()) };
             var response = await ApiPutRequestAsync(request, accessToken).ConfigureAwait(false);
 
             var responseObject = Deserialize<PerformResult<MapItem>>(response);
@@ -202,6 +166,55 @@ namespace Meldera.Extensibility.ApiClient
 
             var responseObject = Deserialize<GetBlobResponse>(response);
             return responseObject.Blob;
+        }
+        #endregion
+
+        #region Requests
+
+        /// <summary>
+        /// Sends a GET request and returns the text of the answer.
+        /// </summary>
+        protected Task<string> ApiGetRequestAsync(ApiRequest request, string accessToken)
+        {
+            request.Method = "GET";
+            return ApiRequestAsync(request, accessToken);
+        }
+
+        /// <summary>
+        /// Sends a POST request and returns the text of the answer.
+        /// </summary>
+        protected Task<string> ApiPostRequestAsync(ApiRequest request, string accessToken)
+        {
+            request.Method = "POST";
+            return ApiRequestAsync(request, accessToken);
+        }
+
+        /// <summary>
+        /// Sends a PUT request and returns the text of the answer.
+        /// </summary>
+        protected Task<string> ApiPutRequestAsync(ApiRequest request, string accessToken)
+        {
+            request.Method = "PUT";
+            return ApiRequestAsync(request, accessToken);
+        }
+
+        /// <summary>
+        /// Sends a DELETE request and returns the text of the answer.
+        /// </summary>
+        protected Task<string> ApiDeleteRequestAsync(ApiRequest request, string accessToken)
+        {
+            request.Method = "DELETE";
+            return ApiRequestAsync(request, accessToken);
+        }
+
+        /// <summary>
+        /// Sends a request (with the automatic token when <paramref name="accessToken"/> is empty) and returns the text of the answer.
+        /// </summary>
+        protected async Task<string> ApiRequestAsync(ApiRequest request, string accessToken)
+        {
+            request.AccessToken = accessToken;
+            var response = await SendApiRequestAsync(request).ConfigureAwait(false);
+            return response.ResponseData;
         }
         #endregion
 

@@ -85,7 +85,7 @@ namespace Meldera.Extensibility.ApiClient
 
             if (extraId != null)
             {
-                url += string.Format(_dataUrls[method], extraId);               
+                url += _dataUrls[method].Contains("{0}") ? string.Format(_dataUrls[method], extraId) : AddUrlId(_dataUrls[method], extraId.Value);               
                 
             }else
                 url += _dataUrls[method];
@@ -173,12 +173,12 @@ namespace Meldera.Extensibility.ApiClient
             if (asset == null)
                 throw new ArgumentNullException("asset");
 
-            if (asset.UniqueIdLong == null)
+            if (asset.Id == null)
                 throw new ArgumentException("Unique Id is required for updating.");
 
            
 
-            var url = GetUrl(ApiMethods.Assets, (ApiQueryParams)null, asset.UniqueIdLong);
+            var url = GetUrl(ApiMethods.Assets, (ApiQueryParams)null, asset.Id);
             var request = new ApiRequest(HttpMethod.Put, url, accessToken);
 
             var result = await _newClient.MakeApiCallAsync(request, asset);
@@ -297,7 +297,7 @@ namespace Meldera.Extensibility.ApiClient
         /// <returns></returns>
         public async Task<Status[]> GetStatusesAsync(long assetId, ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
-            var url = GetUrl(ApiMethods.Statuses, apiQueryParams, assetId);
+            var url = GetUrl(ApiMethods.StatusesGet, apiQueryParams, assetId);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken);
 
            var result = await _newClient.MakeApiCallAsync<List<Status>>(request);

@@ -2,13 +2,6 @@ using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Meldera.Extensibility.ApiClient.Entities;
-using Meldera.Extensibility.ApiClient.Entities.Filtering;
-using Meldera.Extensibility.ApiClient.Entities.Media;
-using Meldera.Extensibility.ApiClient.Entities.Permissions;
-using Meldera.Extensibility.ApiClient.Entities.Reporting;
-using Meldera.Extensibility.ApiClient.Entities.Results;
-using Meldera.Extensibility.ApiClient.Entities.SE;
-using Meldera.Extensibility.ApiClient.Entities.SE.Bus;
 
 namespace Meldera.Extensibility.ApiClient
 {
@@ -95,7 +88,7 @@ namespace Meldera.Extensibility.ApiClient
             string accessToken,
             long attributeDefinitionId)
         {
-            var urlSuffix = GetUrl(ApiMethods.AttributesDelete, attributeId: attributeDefinitionId);
+            var urlSuffix = GetUrl(ApiMethods.AttributesDelete, extraId: attributeDefinitionId);
             await DeleteAsync<ApiStatusResult>(accessToken, urlSuffix).ConfigureAwait(false);
         }
 

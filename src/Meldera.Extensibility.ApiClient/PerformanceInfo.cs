@@ -1,0 +1,9 @@
+namespace Meldera.Extensibility.ApiClient
+{
+    /// <summary>
+    /// Timing details of an API answer.
+    /// </summary>
+    public class PerformanceInfo
+    {
+    }
+}

@@ -1,0 +1,59 @@
+using System.Net;
+using System.Net.Sockets;
+using Meldera.Stubs;
+
+namespace Meldera.Extensibility.ApiClient.Tests
+{
+    /// <summary>
+    /// The stand-in Meldera server that the tests run against, started once on a free 127.0.0.1 port, and clients joined to it.
+    /// </summary>
+    internal static class StandIn
+    {
+        public const string ClientId = "test-client";
+        public const string ClientSecret = "test-secret";
+
+        private static readonly Lazy<string> LazyAddress = new Lazy<string>(() =>
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var address = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+            listener.Stop();
+            new MelderaServer(address, ClientId, ClientSecret).Start();
+            return address;
+        });
+
+        public static string Address => LazyAddress.Value;
+
+        public static MelderaApiClient NewClient(MelderaClientType clientType = MelderaClientType.PrivateClient)
+        {
+            return new MelderaApiClient(clientType, ClientId, ClientSecret, new MelderaApiServerDescription(Address, Address))
+            {
+                RelaxSslRequirements = true
+            };
+        }
+
+        public static async Task<(MelderaApiClient Client, string Token)> SignInAsync()
+        {
+            var client = NewClient();
+            var token = await client.GetAccessTokenAsync();
+            return (client, token.AccessToken);
+        }
+
+        /// <summary>
+        /// Stores an entity that no client method creates, as the server's other users would.
+        /// </summary>
+        public static async Task<T> SeedAsync<T>(MelderaApiClient client, string token, string path, T entity)
+        {
+            return SimpleJson.DeserializeObject<T>(await client.PostAsync(token, Address + "api/" + path, (object)entity));
+        }
+
+        public sealed class MemoryTokensStorage : ITokensStorage
+        {
+            public MelderaAccessToken Token { get; set; }
+
+            public MelderaAccessToken GetToken() => Token;
+
+            public void SaveToken(MelderaAccessToken token) => Token = token;
+        }
+    }
+}
