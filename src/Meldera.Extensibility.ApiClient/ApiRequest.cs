@@ -26,26 +26,20 @@ namespace Meldera.Extensibility.ApiClient
         /// </summary>
         public ApiRequest(string path, ApiQueryParams apiQueryParams = null) : this()
         {
-            if (apiQueryParams != null)
-            {
-                if (apiQueryParams.DivisionId.HasValue)
-                    path = apiQueryParams.DivisionId.Value.ToString(CultureInfo.InvariantCulture) + "/" + path;
+            if (apiQueryParams != null && apiQueryParams.DivisionId.HasValue)
+                path = apiQueryParams.DivisionId.Value.ToString(CultureInfo.InvariantCulture) + "/" + path;
 
-                path += MelderaApiClient.ToQueryStringUrl(apiQueryParams.ToQueryParams());
-                foreach (var header in apiQueryParams.ToCustomHeaders())
-                    AddHeader(header.Key, header.Value);
-            }
-
-            RequestUri = new Uri(path, UriKind.RelativeOrAbsolute);
+            RequestUri = new Uri(path + ApplyQueryParams(apiQueryParams), UriKind.RelativeOrAbsolute);
         }
 
         /// <summary>
-        /// A request of an absolute URL; with no access token, the client's automatic token is used.
+        /// A request of an absolute URL, with the query string and headers of <paramref name="apiQueryParams"/>;
+        /// with no access token, the client's automatic token is used.
         /// </summary>
-        public ApiRequest(HttpMethod method, string url, string accessToken) : this()
+        public ApiRequest(HttpMethod method, string url, string accessToken, ApiQueryParams apiQueryParams = null) : this()
         {
             Method = method.Method;
-            RequestUri = new Uri(url);
+            RequestUri = new Uri(url + ApplyQueryParams(apiQueryParams));
             AccessToken = accessToken;
         }
 
@@ -88,6 +82,20 @@ namespace Meldera.Extensibility.ApiClient
             {
                 _headers.Add(name, value);
             }
+        }
+
+        /// <summary>
+        /// Adds the headers of the query parameters and returns their query string.
+        /// </summary>
+        private string ApplyQueryParams(ApiQueryParams apiQueryParams)
+        {
+            if (apiQueryParams == null)
+                return string.Empty;
+
+            foreach (var header in apiQueryParams.ToCustomHeaders())
+                AddHeader(header.Key, header.Value);
+
+            return MelderaApiClient.ToQueryStringUrl(apiQueryParams.ToQueryParams());
         }
 
         public List<KeyValuePair<string, string>> GetHeaders()

@@ -402,8 +402,8 @@ namespace Meldera.Stubs
         /// </summary>
         private static bool MatchesQuery(JsonObject item, System.Collections.Specialized.NameValueCollection query)
         {
-            return query.AllKeys.Where(k => k != null && Get(item, k) != null)
-                .All(k => string.Equals(Get(item, k).ToString(), query[k], StringComparison.OrdinalIgnoreCase));
+            return query.AllKeys.Where(k => k != null && item.Any(p => string.Equals(p.Key, k, StringComparison.OrdinalIgnoreCase)))
+                .All(k => string.Equals(Get(item, k)?.ToString(), query[k], StringComparison.OrdinalIgnoreCase));
         }
 
         #endregion

@@ -1,4 +1,3 @@
-using System.Web;
 using Meldera.Extensibility.ApiClient.Entities;
 using Xunit;
 using static Meldera.Extensibility.ApiClient.Tests.StandIn;
@@ -19,12 +18,7 @@ namespace Meldera.Extensibility.ApiClient.Tests
             Assert.Equal(7, pluginToken.GetApiRootDivisionId());
 
             var external = NewClient(MelderaClientType.External);
-            var authorizationUrl = external.GetUserAuthorizationUrl("http://localhost/callback", "state-1");
-            using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-            var redirect = HttpUtility.ParseQueryString((await http.GetAsync(authorizationUrl)).Headers.Location.Query);
-            Assert.Equal("state-1", redirect["state"]);
-
-            var externalToken = await external.GetAccessTokenByAuthorizationCodeAsync(redirect["code"], "http://localhost/callback");
+            var externalToken = await AuthorizeAsync(external);
             var refreshed = await external.GetAccessTokenAsync(externalToken.RefreshToken);
             Assert.NotEqual(externalToken.AccessToken, refreshed.AccessToken);
 

@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Web;
 using Meldera.Stubs;
 
 namespace Meldera.Extensibility.ApiClient.Tests
@@ -37,6 +38,20 @@ namespace Meldera.Extensibility.ApiClient.Tests
             var client = NewClient();
             var token = await client.GetAccessTokenAsync();
             return (client, token.AccessToken);
+        }
+
+        /// <summary>
+        /// Signs a user in to an external application: follows its authorization address and trades the code for a token.
+        /// </summary>
+        public static async Task<MelderaAccessToken> AuthorizeAsync(MelderaApiClient external)
+        {
+            using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+            var authorizationUrl = external.GetUserAuthorizationUrl("http://localhost/callback", "state-1");
+            var redirect = HttpUtility.ParseQueryString((await http.GetAsync(authorizationUrl)).Headers.Location.Query);
+            if (redirect["state"] != "state-1")
+                throw new InvalidOperationException("The authorization address lost the request state");
+
+            return await external.GetAccessTokenByAuthorizationCodeAsync(redirect["code"], "http://localhost/callback");
         }
 
         /// <summary>

@@ -137,7 +137,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Asset> GetAssetAsync(long assetId, ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.Assets, apiQueryParams, assetId);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<Asset>(request);
             return result.Data;
@@ -154,7 +154,7 @@ namespace Meldera.Extensibility.ApiClient
             string accessToken = null)
         {
             var url = GetUrl(ApiMethods.Assets, apiQueryParams);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<List<Asset>>(request);
             return result.Data?.ToArray();
@@ -246,7 +246,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Status> GetStatusAsync(long statusId, ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.Statuses, apiQueryParams, statusId);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
            var result = await _newClient.MakeApiCallAsync<Status>(request);
             return result.Data;
@@ -264,7 +264,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Status> GetStatusLatestAsync(long assetId, ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.LatestStatuses, apiQueryParams, assetId);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<Status>(request);
             return result.Data;
@@ -281,7 +281,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Status[]> GetStatusesLatestAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.LatestStatuses, apiQueryParams);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<List<Status>>(request);
             return result.Data?.ToArray();
@@ -298,7 +298,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Status[]> GetStatusesAsync(long assetId, ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.StatusesGet, apiQueryParams, assetId);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
            var result = await _newClient.MakeApiCallAsync<List<Status>>(request);
             return result.Data?.ToArray();
@@ -336,7 +336,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Division> GetDivisionAsync(long requiredDivisionId, ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.Divisions, (ApiQueryParams)null, requiredDivisionId); 
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<Division>(request);
             return result.Data;
@@ -351,7 +351,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Division[]> GetDivisionsAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.Divisions, apiQueryParams);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<List<Division>>(request);
             return result.Data?.ToArray();
@@ -372,7 +372,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Alert> GetAlertAsync(long alertId, ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.Alerts, apiQueryParams, alertId);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<Alert>(request);
             return result.Data;
@@ -388,7 +388,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Alert[]> GetAlertsAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.Alerts, apiQueryParams);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<List<Alert>>(request);
             return result.Data?.ToArray();
@@ -426,7 +426,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<AssetGroup> GetAssetGroupAsync(long assetGroupId, ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.AssetGroups, apiQueryParams, assetGroupId);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<AssetGroup>(request);
             return result.Data;
@@ -442,7 +442,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<AssetGroup[]> GetAssetGroupsAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.AssetGroups, apiQueryParams);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<List<AssetGroup>>(request);
             return result.Data?.ToArray();
@@ -467,7 +467,7 @@ namespace Meldera.Extensibility.ApiClient
             
 
             var url = GetUrl(ApiMethods.DriverGroups, apiQueryParams, driverGroupId);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<DriverGroup>(request);
             return result.Data;
@@ -483,7 +483,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<DriverGroup[]> GetDriverGroupsAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.DriverGroups, apiQueryParams);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<List<DriverGroup>>(request);
             return result.Data?.ToArray();
@@ -504,7 +504,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Geofence> GetGeofenceAsync(long geofenceId, ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.Geofences, apiQueryParams, geofenceId);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<Geofence>(request);
             return result.Data;
@@ -519,7 +519,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Geofence[]> GetGeofencesAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.Geofences, apiQueryParams);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<List<Geofence>>(request);
             return result.Data?.ToArray();
@@ -541,7 +541,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<IncomingMessage> GetIncomingMessageAsync(long messageId, ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.IncomingMessages, apiQueryParams, messageId);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<IncomingMessage>(request);
             return result.Data;
@@ -557,7 +557,7 @@ namespace Meldera.Extensibility.ApiClient
         {
 
             var url = GetUrl(ApiMethods.IncomingMessages, apiQueryParams);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<List<IncomingMessage>>(request);
             return result.Data?.ToArray();
@@ -593,7 +593,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<OutgoingMessage> GetOutgoingMessageAsync(long messageId, ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
             var url = GetUrl(ApiMethods.OutgoingMessages, apiQueryParams, messageId);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<OutgoingMessage>(request);
             return result.Data;
@@ -609,7 +609,7 @@ namespace Meldera.Extensibility.ApiClient
             string accessToken = null)
         {
             var url = GetUrl(ApiMethods.OutgoingMessages, apiQueryParams);
-            var request = new ApiRequest(HttpMethod.Get, url, accessToken);
+            var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
             var result = await _newClient.MakeApiCallAsync<List<OutgoingMessage>>(request);
             return result.Data?.ToArray();
