@@ -5,6 +5,9 @@ namespace Meldera.Extensibility.ApiClient.Exceptions
     /// </summary>
     public class ApiResponseException : MelderaApiException
     {
+        /// <summary>
+        /// Raises the server's failed answer, with its status and body in the message.
+        /// </summary>
         public ApiResponseException(ApiResponse response, string message)
             : base(message + ": HTTP " + (int?)response.StatusCode + " " + response.StatusCodeDescription + " " + response.ResponseData)
         {
