@@ -38,22 +38,9 @@ namespace Meldera.Extensibility.ApiClient
             return response.ResponseData;
         }
 
-        internal async Task<T> DeleteAsync<T>(string accessToken, string url, object obj = null) where T : class
+        internal Task<T> DeleteAsync<T>(string accessToken, string url, object obj = null) where T : class
         {
-            if (string.IsNullOrWhiteSpace(accessToken))
-                accessToken = await GetValidAccessTokenAsync();
-            
-            var request = PrepareRequest(accessToken, url, Serialize(obj), RequestMethod.Delete);
-
-            var response = await ReadResponseAsync(request);
-
-            if (typeof(T) == typeof(ApiStatusResult))
-            {
-                HandleApiStatusResult(request, response);
-                return default(T);
-            }
-            
-            return ParseJsonNew<T>(request, response);
+            return SendAsync<T>(accessToken, url, obj, RequestMethod.Delete);
         }
 
         #region Helper Methods
