@@ -217,7 +217,8 @@ namespace Meldera.Extensibility.ApiClient
             catch (WebException ex)
             {
                 resp = HandleHttpWebException(ex);
-                if (!IsNotFoundResponse(resp.ResponseData)) throw new ApiResponseException(resp, "Failed to get data");
+                if (!IsNotFoundResponse(resp.ResponseData) || (string.IsNullOrWhiteSpace(resp.ResponseData) && resp.StatusCode != HttpStatusCode.NotFound))
+                    throw new ApiResponseException(resp, "Failed to get data");
             }
 
             LogResponseData(resp.ResponseData);

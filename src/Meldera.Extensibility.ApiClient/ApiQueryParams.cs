@@ -286,6 +286,12 @@ namespace Meldera.Extensibility.ApiClient
                 queryParams.Add("contentgroup", ContentGroup);
             if (!string.IsNullOrWhiteSpace(ContentDescription))
                 queryParams.Add("contentdescription", ContentDescription);
+            if (!string.IsNullOrWhiteSpace(OrderBy))
+                queryParams.Add("orderby", OrderBy);
+            if (!string.IsNullOrWhiteSpace(SelectList))
+                queryParams.Add("selectlist", SelectList);
+            if (!string.IsNullOrWhiteSpace(WhereClause))
+                queryParams.Add("whereclause", WhereClause);
 
             return queryParams;
         }

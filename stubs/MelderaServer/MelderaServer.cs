@@ -398,12 +398,18 @@ namespace Meldera.Stubs
         }
 
         /// <summary>
-        /// Keeps the items whose properties equal the query parameters that name them.
+        /// Keeps the items whose properties equal the query parameters that name them, whose ids are in the id lists
+        /// ("driverIds" for "DriverId"), and whose Timestamp lies between the start and end dates.
         /// </summary>
         private static bool MatchesQuery(JsonObject item, System.Collections.Specialized.NameValueCollection query)
         {
+            var timestamp = Get(item, "Timestamp")?.ToString();
             return query.AllKeys.Where(k => k != null && item.Any(p => string.Equals(p.Key, k, StringComparison.OrdinalIgnoreCase)))
-                .All(k => string.Equals(Get(item, k)?.ToString(), query[k], StringComparison.OrdinalIgnoreCase));
+                    .All(k => string.Equals(Get(item, k)?.ToString(), query[k], StringComparison.OrdinalIgnoreCase)) &&
+                query.AllKeys.Where(k => k != null && k.EndsWith("Ids", StringComparison.OrdinalIgnoreCase) && Get(item, k[..^1]) != null)
+                    .All(k => query[k].Split(',').Contains(Get(item, k[..^1]).ToString())) &&
+                (timestamp == null || query["startdatetime"] == null || ParseUtc(timestamp) >= ParseUtc(query["startdatetime"])) &&
+                (timestamp == null || query["enddatetime"] == null || ParseUtc(timestamp) <= ParseUtc(query["enddatetime"]));
         }
 
         #endregion
@@ -423,7 +429,7 @@ namespace Meldera.Stubs
             }
             else if (procedure == "proc/todate")
             {
-                var value = Uri.UnescapeDataString(request.Url.Query.TrimStart('?'));
+                var value = Uri.UnescapeDataString(request.Url.Query.TrimStart('?').Split('?')[0]);
                 divisionId = value.Substring(value.LastIndexOf('/') + 1);
                 date = value.Substring(0, value.LastIndexOf('/'));
             }

@@ -159,6 +159,12 @@ namespace Meldera.Extensibility.ApiClient.Tests
             Assert.Equal("Driving", (await client.GetCurrentDriverLog(assetId, token, null)).DriverStatus);
             Assert.Contains(await client.GetDriverLogsLatestAsync(null, token), l => l.Id == logs[1].Id);
             Assert.Contains(await client.GetDriversLog(null, null, null, token, null), l => l.Id == logs[1].Id);
+
+            var at = new DateTime(2026, 1, 1, 8, 0, 0, DateTimeKind.Utc);
+            foreach (var (driverId, hours) in new[] { (1L, 0), (2L, 0), (1L, 5) })
+                await client.AddDriverLogAsync(new DriverLog { AssetID = assetId, DriverID = driverId, Timestamp = at.AddHours(hours) }, token);
+            var log = Assert.Single(await client.GetDriversLog(at.AddHours(-1), at.AddHours(1), new[] { 1L }, token, byAsset));
+            Assert.Equal((1L, at), (log.DriverID, log.Timestamp));
         }
 
         [Fact]

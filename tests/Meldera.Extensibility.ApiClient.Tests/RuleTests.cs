@@ -41,6 +41,12 @@ namespace Meldera.Extensibility.ApiClient.Tests
             Assert.Equal(3, (await client.GetAssetsAsync(new ApiQueryParams { CustomParams = byName }, token)).Length);
             Assert.Equal(2, (await client.GetAssetsAsync(token, new ApiQueryParams(divisionId) { CustomParams = byName })).Length);
             Assert.Single(await client.GetAssetsAsync(new ApiQueryParams(divisionId) { CustomParams = byName, MaxQuerySize = 1 }, token));
+
+            var sent = new List<Uri>();
+            client.RequestCompleted += (sender, e) => sent.Add(e.Request.RequestUri);
+            await client.GetAssetsAsync(new ApiQueryParams { OrderBy = "Name desc", SelectList = "Id,Name", WhereClause = "Name = 'a'" }, token);
+            var query = System.Web.HttpUtility.ParseQueryString(Assert.Single(sent).Query);
+            Assert.Equal(new[] { "Name desc", "Id,Name", "Name = 'a'" }, new[] { query["orderby"], query["selectlist"], query["whereclause"] });
         }
 
         [Fact]
@@ -63,6 +69,12 @@ namespace Meldera.Extensibility.ApiClient.Tests
             var unauthorized = await Assert.ThrowsAsync<ApiResponseException>(() => client.GetAssetsAsync(null, "unknown-token"));
             Assert.Equal(HttpStatusCode.Unauthorized, unauthorized.Response.StatusCode);
             Assert.Contains("Authorization has been denied", unauthorized.Response.ResponseData);
+
+            var servers = new MelderaApiServerDescription(StartEmptyAnswers(500, 404), Address);
+            var emptyAnswers = new MelderaApiClient(MelderaClientType.PrivateClient, ClientId, ClientSecret, servers) { RelaxSslRequirements = true };
+            var failed = await Assert.ThrowsAsync<ApiResponseException>(() => emptyAnswers.GetAssetsAsync(token, null));
+            Assert.Equal(HttpStatusCode.InternalServerError, failed.Response.StatusCode);
+            Assert.Empty(await emptyAnswers.GetAssetsAsync(token, null));
         }
 
         [Fact]

@@ -15,15 +15,42 @@ namespace Meldera.Extensibility.ApiClient.Tests
 
         private static readonly Lazy<string> LazyAddress = new Lazy<string>(() =>
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var address = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
-            listener.Stop();
+            var address = FreeAddress();
             new MelderaServer(address, ClientId, ClientSecret).Start();
             return address;
         });
 
         public static string Address => LazyAddress.Value;
+
+        private static string FreeAddress()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var address = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+            listener.Stop();
+            return address;
+        }
+
+        /// <summary>
+        /// Starts a server on a free 127.0.0.1 port that answers each request with the next status, and no body.
+        /// </summary>
+        public static string StartEmptyAnswers(params int[] statuses)
+        {
+            var listener = new HttpListener();
+            listener.Prefixes.Add(FreeAddress());
+            listener.Start();
+            Task.Run(async () =>
+            {
+                foreach (var status in statuses)
+                {
+                    var context = await listener.GetContextAsync();
+                    context.Response.StatusCode = status;
+                    context.Response.Close();
+                }
+                listener.Close();
+            });
+            return listener.Prefixes.Single();
+        }
 
         public static MelderaApiClient NewClient(MelderaClientType clientType = MelderaClientType.PrivateClient)
         {

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -25,7 +26,11 @@ namespace Meldera.Extensibility.ApiClient
 
   public virtual async Task<DriverLog[]> GetDriversLog(DateTime? startDate, DateTime? endDate, long[] driverIds, string accessToken, ApiQueryParams apiQueryParams)
   {
-   var url = GetUrl(ApiMethods.DriverLogCurrent, apiQueryParams);
+   var url = GetUrl(ApiMethods.DriverLog, apiQueryParams);
+   apiQueryParams = apiQueryParams ?? new ApiQueryParams();
+   apiQueryParams.StartDateTime = startDate ?? apiQueryParams.StartDateTime;
+   apiQueryParams.EndDateTime = endDate ?? apiQueryParams.EndDateTime;
+   apiQueryParams.DriverIds = driverIds?.ToList() ?? apiQueryParams.DriverIds;
    return await GetAsync<DriverLog[]>(accessToken, url, null, apiQueryParams);
   }
 
