@@ -13,7 +13,7 @@ namespace Meldera.Extensibility.ApiClient
     {
         #region Private Methods
 
-        private T ParseJsonNew<T>(ApiRequest request, ApiResponse response) where T : class
+        private T ParseJson<T>(ApiRequest request, ApiResponse response) where T : class
         {
             if (response == null) throw new ArgumentNullException("response");
 

@@ -58,7 +58,7 @@ namespace Meldera.Extensibility.ApiClient
 
         #region Constants
 
-        private const string HttpsConnnectionRequired =
+        private const string HttpsConnectionRequired =
             "HTTPS connection to the API server is required. You can disable this behavior with RelaxSslRequirements properly, but it is not recommended as sensitive data will be passed over insecure communication channel";
 
         private const string FailedToParseResponseError =
@@ -164,7 +164,7 @@ namespace Meldera.Extensibility.ApiClient
 
             if (RelaxSslRequirements == false)
             {
-                if (request.RequestUri.Scheme != "https") throw new MelderaApiException(HttpsConnnectionRequired);
+                if (request.RequestUri.Scheme != "https") throw new MelderaApiException(HttpsConnectionRequired);
             }
 
             ApiResponse resp = null;
@@ -269,7 +269,7 @@ namespace Meldera.Extensibility.ApiClient
                 return default(T);
             }
 
-            return ParseJsonNew<T>(request, response);
+            return ParseJson<T>(request, response);
         }
 
         private ApiRequest PrepareGetRequest(string accessToken, string url, string id,
