@@ -28,7 +28,7 @@ namespace Meldera.Extensibility.ApiClient
 
         #endregion
 
-        #region TrafficFeed.TrafficFeedService
+        #region AttributeDefinitions
 
         #region Attribute
 

@@ -51,7 +51,7 @@ namespace Meldera.Extensibility.ApiClient
         }
         #endregion
 
-        #region Drivers
+        #region DriverAttributes
 
         public async Task<DriverAttribute[]> GetDriversAttributesAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
@@ -78,7 +78,7 @@ namespace Meldera.Extensibility.ApiClient
         }
         #endregion
 
-        #region AttributeDefinitions
+        #region GeofenceAttributes
 
         public async Task<GeofenceAttribute[]> GetGeofencesAttributesAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
         {
