@@ -205,7 +205,7 @@ namespace Meldera.Extensibility.ApiClient
 
 
             var request = new ApiRequest(HttpMethod.Put, url, accessToken);
-            var result = await _newClient.MakeApiCallAsync(request, odometerData);
+            await _newClient.MakeApiCallAsync(request, odometerData);
             
         }
 
@@ -228,7 +228,7 @@ namespace Meldera.Extensibility.ApiClient
 
 
             var request = new ApiRequest(HttpMethod.Put, url, accessToken);
-            var result = await _newClient.MakeApiCallAsync(request, hourmeterData);
+            await _newClient.MakeApiCallAsync(request, hourmeterData);
 
         }
         #endregion
@@ -316,7 +316,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.Statuses);
             var request = new ApiRequest(HttpMethod.Post, url, accessToken);
 
-            var result = await _newClient.MakeApiCallAsync(request, newStatus);
+            await _newClient.MakeApiCallAsync(request, newStatus);
             
 
         }
@@ -574,7 +574,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.IncomingMessages);
             var request = new ApiRequest(HttpMethod.Post, url, accessToken);
 
-            var result = await _newClient.MakeApiCallAsync(request, newMessage);
+            await _newClient.MakeApiCallAsync(request, newMessage);
 
         }
 
@@ -628,7 +628,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.OutgoingMessages);
             var request = new ApiRequest(HttpMethod.Post, url, accessToken);
 
-            var result = await _newClient.MakeApiCallAsync(request, newMessage);
+            await _newClient.MakeApiCallAsync(request, newMessage);
 
         }
 

@@ -13,9 +13,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async System.Threading.Tasks.Task<DriverAttribute[]> GetAllDriverAttributesAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
 			string url = GetUrl(ApiMethods.AllDriverAttributes, apiQueryParams, null);
-			DriverAttribute[] result = await GetAsync<DriverAttribute[]>(accessToken, url, null, apiQueryParams);
-
-			return result;
+			return await GetAsync<DriverAttribute[]>(accessToken, url, null, apiQueryParams);
 		}
 
 		/// <summary>
@@ -27,9 +25,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async System.Threading.Tasks.Task<DriverAttribute[]> GetDriverAttributesAsync(long driverId, ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
 			string url = GetUrl(ApiMethods.DriverAttributes, apiQueryParams, driverId);
-			DriverAttribute[] result = await GetAsync<DriverAttribute[]>(accessToken, url, null, apiQueryParams);
-
-			return result;
+			return await GetAsync<DriverAttribute[]>(accessToken, url, null, apiQueryParams);
 		}
 
 		/// <summary>
@@ -42,9 +38,7 @@ namespace Meldera.Extensibility.ApiClient
 			if (attribute == null) throw new ArgumentNullException("attribute");
 
 			string url = GetUrl(ApiMethods.DriverAttributes, (ApiQueryParams)null, attribute.DriverId);
-			DriverAttribute result = await PostAsync<DriverAttribute>(accessToken, url, attribute);
-
-			return result;
+			return await PostAsync<DriverAttribute>(accessToken, url, attribute);
 		}
 
 		/// <summary>
@@ -58,9 +52,7 @@ namespace Meldera.Extensibility.ApiClient
 
 			string url = GetUrl(ApiMethods.DriverAttributes, (ApiQueryParams)null, attribute.DriverId);
 			url = AddUrlId(url, attribute.DefinitionId); // Attribute definition ID as unique identifier.
-			DriverAttribute result = await PutAsync<DriverAttribute>(accessToken, url, attribute);
-
-			return result;
+			return await PutAsync<DriverAttribute>(accessToken, url, attribute);
 		}
 
 		/// <summary>
@@ -85,9 +77,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async System.Threading.Tasks.Task<GeofenceAttribute[]> GetAllGeofenceAttributesAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
 			string url = GetUrl(ApiMethods.AllGeofenceAttributes, apiQueryParams, null);
-			GeofenceAttribute[] result = await GetAsync<GeofenceAttribute[]>(accessToken, url, null, apiQueryParams);
-
-			return result;
+			return await GetAsync<GeofenceAttribute[]>(accessToken, url, null, apiQueryParams);
 		}
 
 		/// <summary>
@@ -99,9 +89,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async System.Threading.Tasks.Task<GeofenceAttribute[]> GetGeofenceAttributesAsync(long geofenceId, ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
 			string url = GetUrl(ApiMethods.GeofenceAttributes, apiQueryParams, geofenceId);
-			GeofenceAttribute[] result = await GetAsync<GeofenceAttribute[]>(accessToken, url, null, apiQueryParams);
-
-			return result;
+			return await GetAsync<GeofenceAttribute[]>(accessToken, url, null, apiQueryParams);
 		}
 
 		/// <summary>
@@ -114,9 +102,7 @@ namespace Meldera.Extensibility.ApiClient
 			if (attribute == null) throw new ArgumentNullException("attribute");
 
 			string url = GetUrl(ApiMethods.GeofenceAttributes, (ApiQueryParams)null, attribute.GeofenceId);
-			GeofenceAttribute result = await PostAsync<GeofenceAttribute>(accessToken, url, attribute);
-
-			return result;
+			return await PostAsync<GeofenceAttribute>(accessToken, url, attribute);
 		}
 
 		/// <summary>
@@ -130,9 +116,7 @@ namespace Meldera.Extensibility.ApiClient
 
 			string url = GetUrl(ApiMethods.GeofenceAttributes, (ApiQueryParams)null, attribute.GeofenceId);
 			url = AddUrlId(url, attribute.DefinitionId); // Attribute definition ID as unique identifier.
-			GeofenceAttribute result = await PutAsync<GeofenceAttribute>(accessToken, url, attribute);
-
-			return result;
+			return await PutAsync<GeofenceAttribute>(accessToken, url, attribute);
 		}
 
 		/// <summary>
