@@ -123,7 +123,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.Assets);
             var request = new ApiRequest(HttpMethod.Post, url, accessToken);
 
-            var result = await _newClient.MakeApiCallAsync(request, newAsset);
+            var result = await _newClient.MakeApiCallAsync(request, newAsset).ConfigureAwait(false);
             return result.Data;
         }
 
@@ -139,7 +139,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.Assets, apiQueryParams, assetId);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<Asset>(request);
+            var result = await _newClient.MakeApiCallAsync<Asset>(request).ConfigureAwait(false);
             return result.Data;
         }
 
@@ -156,7 +156,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.Assets, apiQueryParams);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<List<Asset>>(request);
+            var result = await _newClient.MakeApiCallAsync<List<Asset>>(request).ConfigureAwait(false);
             return result.Data?.ToArray();
         }
 
@@ -181,7 +181,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.Assets, (ApiQueryParams)null, asset.Id);
             var request = new ApiRequest(HttpMethod.Put, url, accessToken);
 
-            var result = await _newClient.MakeApiCallAsync(request, asset);
+            var result = await _newClient.MakeApiCallAsync(request, asset).ConfigureAwait(false);
             return result.Data;
         }
 
@@ -205,7 +205,7 @@ namespace Meldera.Extensibility.ApiClient
 
 
             var request = new ApiRequest(HttpMethod.Put, url, accessToken);
-            await _newClient.MakeApiCallAsync(request, odometerData);
+            await _newClient.MakeApiCallAsync(request, odometerData).ConfigureAwait(false);
             
         }
 
@@ -228,7 +228,7 @@ namespace Meldera.Extensibility.ApiClient
 
 
             var request = new ApiRequest(HttpMethod.Put, url, accessToken);
-            await _newClient.MakeApiCallAsync(request, hourmeterData);
+            await _newClient.MakeApiCallAsync(request, hourmeterData).ConfigureAwait(false);
 
         }
         #endregion
@@ -248,7 +248,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.Statuses, apiQueryParams, statusId);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-           var result = await _newClient.MakeApiCallAsync<Status>(request);
+           var result = await _newClient.MakeApiCallAsync<Status>(request).ConfigureAwait(false);
             return result.Data;
          
         }
@@ -266,7 +266,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.LatestStatuses, apiQueryParams, assetId);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<Status>(request);
+            var result = await _newClient.MakeApiCallAsync<Status>(request).ConfigureAwait(false);
             return result.Data;
           
 
@@ -283,7 +283,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.LatestStatuses, apiQueryParams);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<List<Status>>(request);
+            var result = await _newClient.MakeApiCallAsync<List<Status>>(request).ConfigureAwait(false);
             return result.Data?.ToArray();
         }
 
@@ -300,7 +300,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.StatusesGet, apiQueryParams, assetId);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-           var result = await _newClient.MakeApiCallAsync<List<Status>>(request);
+           var result = await _newClient.MakeApiCallAsync<List<Status>>(request).ConfigureAwait(false);
             return result.Data?.ToArray();
 
         }
@@ -316,7 +316,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.Statuses);
             var request = new ApiRequest(HttpMethod.Post, url, accessToken);
 
-            await _newClient.MakeApiCallAsync(request, newStatus);
+            await _newClient.MakeApiCallAsync(request, newStatus).ConfigureAwait(false);
             
 
         }
@@ -338,7 +338,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.Divisions, (ApiQueryParams)null, requiredDivisionId); 
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<Division>(request);
+            var result = await _newClient.MakeApiCallAsync<Division>(request).ConfigureAwait(false);
             return result.Data;
         }
 
@@ -353,7 +353,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.Divisions, apiQueryParams);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<List<Division>>(request);
+            var result = await _newClient.MakeApiCallAsync<List<Division>>(request).ConfigureAwait(false);
             return result.Data?.ToArray();
 
         }
@@ -374,7 +374,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.Alerts, apiQueryParams, alertId);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<Alert>(request);
+            var result = await _newClient.MakeApiCallAsync<Alert>(request).ConfigureAwait(false);
             return result.Data;
         }
 
@@ -390,7 +390,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.Alerts, apiQueryParams);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<List<Alert>>(request);
+            var result = await _newClient.MakeApiCallAsync<List<Alert>>(request).ConfigureAwait(false);
             return result.Data?.ToArray();
         }
 
@@ -409,7 +409,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.AssetGroups);
             var request = new ApiRequest(HttpMethod.Post, url, accessToken);
 
-            var result = await _newClient.MakeApiCallAsync(request, newAssetGroup);
+            var result = await _newClient.MakeApiCallAsync(request, newAssetGroup).ConfigureAwait(false);
             return result.Data;
 
         }
@@ -428,7 +428,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.AssetGroups, apiQueryParams, assetGroupId);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<AssetGroup>(request);
+            var result = await _newClient.MakeApiCallAsync<AssetGroup>(request).ConfigureAwait(false);
             return result.Data;
 
         }
@@ -444,7 +444,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.AssetGroups, apiQueryParams);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<List<AssetGroup>>(request);
+            var result = await _newClient.MakeApiCallAsync<List<AssetGroup>>(request).ConfigureAwait(false);
             return result.Data?.ToArray();
          
 
@@ -469,7 +469,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.DriverGroups, apiQueryParams, driverGroupId);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<DriverGroup>(request);
+            var result = await _newClient.MakeApiCallAsync<DriverGroup>(request).ConfigureAwait(false);
             return result.Data;
         }
 
@@ -485,7 +485,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.DriverGroups, apiQueryParams);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<List<DriverGroup>>(request);
+            var result = await _newClient.MakeApiCallAsync<List<DriverGroup>>(request).ConfigureAwait(false);
             return result.Data?.ToArray();
         }
 
@@ -506,7 +506,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.Geofences, apiQueryParams, geofenceId);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<Geofence>(request);
+            var result = await _newClient.MakeApiCallAsync<Geofence>(request).ConfigureAwait(false);
             return result.Data;
         }
 
@@ -521,7 +521,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.Geofences, apiQueryParams);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<List<Geofence>>(request);
+            var result = await _newClient.MakeApiCallAsync<List<Geofence>>(request).ConfigureAwait(false);
             return result.Data?.ToArray();
         }
 
@@ -543,7 +543,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.IncomingMessages, apiQueryParams, messageId);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<IncomingMessage>(request);
+            var result = await _newClient.MakeApiCallAsync<IncomingMessage>(request).ConfigureAwait(false);
             return result.Data;
         }
 
@@ -559,7 +559,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.IncomingMessages, apiQueryParams);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<List<IncomingMessage>>(request);
+            var result = await _newClient.MakeApiCallAsync<List<IncomingMessage>>(request).ConfigureAwait(false);
             return result.Data?.ToArray();
         }
 
@@ -574,7 +574,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.IncomingMessages);
             var request = new ApiRequest(HttpMethod.Post, url, accessToken);
 
-            await _newClient.MakeApiCallAsync(request, newMessage);
+            await _newClient.MakeApiCallAsync(request, newMessage).ConfigureAwait(false);
 
         }
 
@@ -595,7 +595,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.OutgoingMessages, apiQueryParams, messageId);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<OutgoingMessage>(request);
+            var result = await _newClient.MakeApiCallAsync<OutgoingMessage>(request).ConfigureAwait(false);
             return result.Data;
         }
 
@@ -611,7 +611,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.OutgoingMessages, apiQueryParams);
             var request = new ApiRequest(HttpMethod.Get, url, accessToken, apiQueryParams);
 
-            var result = await _newClient.MakeApiCallAsync<List<OutgoingMessage>>(request);
+            var result = await _newClient.MakeApiCallAsync<List<OutgoingMessage>>(request).ConfigureAwait(false);
             return result.Data?.ToArray();
         }
 
@@ -628,7 +628,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.OutgoingMessages);
             var request = new ApiRequest(HttpMethod.Post, url, accessToken);
 
-            await _newClient.MakeApiCallAsync(request, newMessage);
+            await _newClient.MakeApiCallAsync(request, newMessage).ConfigureAwait(false);
 
         }
 
@@ -649,7 +649,7 @@ namespace Meldera.Extensibility.ApiClient
             var url = GetUrl(ApiMethods.Terminals);
             var request = new ApiRequest(HttpMethod.Post, url, accessToken);
 
-            var result =  await _newClient.MakeApiCallAsync(request, newTerminal);
+            var result =  await _newClient.MakeApiCallAsync(request, newTerminal).ConfigureAwait(false);
             
             return result.Data;
 

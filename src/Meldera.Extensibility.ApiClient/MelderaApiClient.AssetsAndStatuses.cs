@@ -15,7 +15,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Asset[]> GetAllAssetsAsync(string accessToken, ApiQueryParams apiQueryParams)
         {
             var url = GetUrl(ApiMethods.AllAssets, apiQueryParams);
-            return await GetAsync<Asset[]>(accessToken, url, null, apiQueryParams);
+            return await GetAsync<Asset[]>(accessToken, url, null, apiQueryParams).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -24,7 +24,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Asset> PutAssetAsync(string accessToken, Asset asset)
         {
             string url = GetUrl(ApiMethods.Assets);
-            return await PutAsync<Asset>(accessToken, url, asset);
+            return await PutAsync<Asset>(accessToken, url, asset).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace Meldera.Extensibility.ApiClient
             if(odometerData == null) throw new ArgumentNullException(nameof(odometerData));
 
             string url = GetUrl(ApiMethods.AssetVirtualOdometer, extraId: assetId);
-            await PutAsync<ApiStatusResult>(accessToken, url, odometerData);
+            await PutAsync<ApiStatusResult>(accessToken, url, odometerData).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace Meldera.Extensibility.ApiClient
             if(hourmeterData == null) throw new ArgumentNullException(nameof(hourmeterData));
 
             string url = GetUrl(ApiMethods.AssetVirtualHourmeter, extraId: assetId);
-            await PutAsync<ApiStatusResult>(accessToken, url, hourmeterData);
+            await PutAsync<ApiStatusResult>(accessToken, url, hourmeterData).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace Meldera.Extensibility.ApiClient
         {
             if(apiQueryParams != null && apiQueryParams.AssetId != null) throw new MelderaApiException("Query parameter 'AssetId' must be null when multiple latest statuses are retrieved");
             var url = GetUrl(ApiMethods.StatusesLatest, apiQueryParams);
-            return await GetAsync<Status[]>(accessToken, url, null, apiQueryParams);
+            return await GetAsync<Status[]>(accessToken, url, null, apiQueryParams).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Status[]> GetStatusesLatestAsync(string accessToken, long assetId, ApiQueryParams apiQueryParams)
         {
             var url = GetUrl(ApiMethods.AssetStatusesLatest, apiQueryParams);
-            return await GetAsync<Status[]>(accessToken, url, assetId, apiQueryParams);
+            return await GetAsync<Status[]>(accessToken, url, assetId, apiQueryParams).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Status> GetStatusAsync(string accessToken, long statusId, ApiQueryParams apiQueryParams)
         {
             var url = GetUrl(ApiMethods.Status, apiQueryParams);
-            return await GetAsync<Status>(accessToken, url, statusId, apiQueryParams);
+            return await GetAsync<Status>(accessToken, url, statusId, apiQueryParams).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Status> GetAssetStatusAsync(string accessToken, long assetId, ApiQueryParams apiQueryParams)
         {
             var url = GetUrl(ApiMethods.AssetStatus, apiQueryParams);
-            return await GetAsync<Status>(accessToken, url, assetId, apiQueryParams);
+            return await GetAsync<Status>(accessToken, url, assetId, apiQueryParams).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task PostStatusAsync(string accessToken, Status newStatus)
         {
             string url = GetUrl(ApiMethods.Statuses);
-            await PostAsync<ApiStatusResult>(accessToken, url, newStatus);
+            await PostAsync<ApiStatusResult>(accessToken, url, newStatus).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<Division> GetActiveDivisionAsync(string accessToken, long requiredDivisionId, ApiQueryParams apiQueryParams)
         {
             var url = GetUrl(ApiMethods.ActiveDivision, apiQueryParams);
-            return await GetAsync<Division>(accessToken, url, requiredDivisionId, apiQueryParams);
+            return await GetAsync<Division>(accessToken, url, requiredDivisionId, apiQueryParams).ConfigureAwait(false);
         }
     }
 }

@@ -175,7 +175,7 @@ namespace Meldera.Extensibility.ApiClient
                 sw.Start();
 
                 var req = request.CreateRequest();
-                resp = await req.GetResponseAsync();
+                resp = await req.GetResponseAsync().ConfigureAwait(false);
 
                 sw.Stop();
 
@@ -307,7 +307,7 @@ namespace Meldera.Extensibility.ApiClient
 
             var list = new List<string>(nvc.Count);
             list.AddRange(
-                nvc.Select(item => string.Format("{0}={1}", WebUtility.HtmlEncode(item.Key), WebUtility.HtmlEncode(item.Value))));
+                nvc.Select(item => string.Format("{0}={1}", WebUtility.UrlEncode(item.Key), WebUtility.UrlEncode(item.Value))));
 
             return string.Join("&", list);
         }
@@ -498,7 +498,7 @@ namespace Meldera.Extensibility.ApiClient
 
         public async Task<string> GetAutomaticAccessTokenAsync()
         {
-            return await GetValidAccessTokenAsync();
+            return await GetValidAccessTokenAsync().ConfigureAwait(false);
         }
 
         private Task<MelderaAccessToken> CreateNewAccessTokenAsync(MelderaAccessToken existentToken)

@@ -13,7 +13,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async System.Threading.Tasks.Task<DriverAttribute[]> GetAllDriverAttributesAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
 			string url = GetUrl(ApiMethods.AllDriverAttributes, apiQueryParams, null);
-			return await GetAsync<DriverAttribute[]>(accessToken, url, null, apiQueryParams);
+			return await GetAsync<DriverAttribute[]>(accessToken, url, null, apiQueryParams).ConfigureAwait(false);
 		}
 
 		/// <summary>
@@ -25,7 +25,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async System.Threading.Tasks.Task<DriverAttribute[]> GetDriverAttributesAsync(long driverId, ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
 			string url = GetUrl(ApiMethods.DriverAttributes, apiQueryParams, driverId);
-			return await GetAsync<DriverAttribute[]>(accessToken, url, null, apiQueryParams);
+			return await GetAsync<DriverAttribute[]>(accessToken, url, null, apiQueryParams).ConfigureAwait(false);
 		}
 
 		/// <summary>
@@ -38,7 +38,7 @@ namespace Meldera.Extensibility.ApiClient
 			if (attribute == null) throw new ArgumentNullException("attribute");
 
 			string url = GetUrl(ApiMethods.DriverAttributes, (ApiQueryParams)null, attribute.DriverId);
-			return await PostAsync<DriverAttribute>(accessToken, url, attribute);
+			return await PostAsync<DriverAttribute>(accessToken, url, attribute).ConfigureAwait(false);
 		}
 
 		/// <summary>
@@ -52,7 +52,7 @@ namespace Meldera.Extensibility.ApiClient
 
 			string url = GetUrl(ApiMethods.DriverAttributes, (ApiQueryParams)null, attribute.DriverId);
 			url = AddUrlId(url, attribute.DefinitionId); // Attribute definition ID as unique identifier.
-			return await PutAsync<DriverAttribute>(accessToken, url, attribute);
+			return await PutAsync<DriverAttribute>(accessToken, url, attribute).ConfigureAwait(false);
 		}
 
 		/// <summary>
@@ -65,7 +65,7 @@ namespace Meldera.Extensibility.ApiClient
 		{
 			string url = GetUrl(ApiMethods.DriverAttributes, (ApiQueryParams)null, driverId);
 			url = AddUrlId(url, attributeDefinitionId); // Attribute definition ID as unique identifier.
-			await DeleteAsync<DriverAttribute>(accessToken, url, null);
+			await DeleteAsync<DriverAttribute>(accessToken, url, null).ConfigureAwait(false);
 		}
 
 
@@ -77,7 +77,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async System.Threading.Tasks.Task<GeofenceAttribute[]> GetAllGeofenceAttributesAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
 			string url = GetUrl(ApiMethods.AllGeofenceAttributes, apiQueryParams, null);
-			return await GetAsync<GeofenceAttribute[]>(accessToken, url, null, apiQueryParams);
+			return await GetAsync<GeofenceAttribute[]>(accessToken, url, null, apiQueryParams).ConfigureAwait(false);
 		}
 
 		/// <summary>
@@ -89,7 +89,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async System.Threading.Tasks.Task<GeofenceAttribute[]> GetGeofenceAttributesAsync(long geofenceId, ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
 			string url = GetUrl(ApiMethods.GeofenceAttributes, apiQueryParams, geofenceId);
-			return await GetAsync<GeofenceAttribute[]>(accessToken, url, null, apiQueryParams);
+			return await GetAsync<GeofenceAttribute[]>(accessToken, url, null, apiQueryParams).ConfigureAwait(false);
 		}
 
 		/// <summary>
@@ -102,7 +102,7 @@ namespace Meldera.Extensibility.ApiClient
 			if (attribute == null) throw new ArgumentNullException("attribute");
 
 			string url = GetUrl(ApiMethods.GeofenceAttributes, (ApiQueryParams)null, attribute.GeofenceId);
-			return await PostAsync<GeofenceAttribute>(accessToken, url, attribute);
+			return await PostAsync<GeofenceAttribute>(accessToken, url, attribute).ConfigureAwait(false);
 		}
 
 		/// <summary>
@@ -116,7 +116,7 @@ namespace Meldera.Extensibility.ApiClient
 
 			string url = GetUrl(ApiMethods.GeofenceAttributes, (ApiQueryParams)null, attribute.GeofenceId);
 			url = AddUrlId(url, attribute.DefinitionId); // Attribute definition ID as unique identifier.
-			return await PutAsync<GeofenceAttribute>(accessToken, url, attribute);
+			return await PutAsync<GeofenceAttribute>(accessToken, url, attribute).ConfigureAwait(false);
 		}
 
 		/// <summary>
@@ -129,7 +129,7 @@ namespace Meldera.Extensibility.ApiClient
 		{
 			string url = GetUrl(ApiMethods.GeofenceAttributes, (ApiQueryParams)null, geofenceId);
 			url = AddUrlId(url, attributeDefinitionId); // Attribute definition ID as unique identifier.
-			await DeleteAsync<GeofenceAttribute>(accessToken, url, null);
+			await DeleteAsync<GeofenceAttribute>(accessToken, url, null).ConfigureAwait(false);
 		}
 	}
 }

@@ -56,7 +56,7 @@ namespace Meldera.Extensibility.ApiClient
         public async Task<GeofenceAttribute> GetGeofenceAttributeAsync(string accessToken, long geofenceId, long attributeDefinitionId)
         {
             string url = this.AddUrlId(this.GetUrl(ApiMethods.GeofenceAttribute, extraId: geofenceId), attributeDefinitionId);
-            return await this.GetAsync<GeofenceAttribute>(accessToken, url);
+            return await this.GetAsync<GeofenceAttribute>(accessToken, url).ConfigureAwait(false);
         }
 
         public async Task DeleteGeofenceAttributeAsync(string accessToken, long geofenceId, long attributeDefinitionId)

@@ -54,9 +54,9 @@ namespace Meldera.Extensibility.ApiClient
         {
             try
             {
-                using (var locker = await _tokenLocker.LockAsync())
+                using (var locker = await _tokenLocker.LockAsync().ConfigureAwait(false))
                 {
-                    return await GetValidAccessTokenImplAsync();
+                    return await GetValidAccessTokenImplAsync().ConfigureAwait(false);
                 }
             }
             catch (MelderaApiAccessRevokedException)

@@ -16,7 +16,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async Task<Terminal> GetTerminalAsync(long terminalId, ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
 			var requestUriBuilder = new ApiUriBuilder {Path = "Terminals/" + terminalId, QueryParams = apiQueryParams};
-			return await ApiHelpers.HttpGetJsonAsync<Terminal>(_locationClient, requestUriBuilder, accessToken);
+			return await ApiHelpers.HttpGetJsonAsync<Terminal>(_locationClient, requestUriBuilder, accessToken).ConfigureAwait(false);
 		}
 		
 		private ApiQueryParams GetTerminalPrepareQueryParams(string serialNo, ApiQueryParams queryParams)
@@ -39,7 +39,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async Task<Terminal> GetTerminalAsync(string serialNo, ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
 			var requestUriBuilder = new ApiUriBuilder {Path = "Terminals", QueryParams = GetTerminalPrepareQueryParams(serialNo, apiQueryParams)};
-			return await ApiHelpers.HttpGetJsonAsync<Terminal>(_locationClient, requestUriBuilder, accessToken);
+			return await ApiHelpers.HttpGetJsonAsync<Terminal>(_locationClient, requestUriBuilder, accessToken).ConfigureAwait(false);
 		}
 		
 		/// <summary>
@@ -51,7 +51,7 @@ namespace Meldera.Extensibility.ApiClient
 		{
 			if (apiQueryParams != null && !string.IsNullOrWhiteSpace(apiQueryParams.TerminalSerialNo)) throw new InvalidOperationException("Please use GetTerminalAsync method to get single terminal by serial number");
 			var requestUriBuilder = new ApiUriBuilder {Path = "Terminals", QueryParams = apiQueryParams};
-			return await ApiHelpers.HttpGetJsonAsync<Terminal[]>(_locationClient, requestUriBuilder, accessToken);
+			return await ApiHelpers.HttpGetJsonAsync<Terminal[]>(_locationClient, requestUriBuilder, accessToken).ConfigureAwait(false);
 		}
 
 		/// <summary>
@@ -64,7 +64,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async Task<Terminal> UpdateTerminalAsync(Terminal terminal, string accessToken = null)
 		{
 			var requestUriBuilder = new ApiUriBuilder {Path = "Terminals"};
-			return await ApiHelpers.HttpPutJsonAsync<Terminal, Terminal>(_locationClient, requestUriBuilder, terminal, accessToken);
+			return await ApiHelpers.HttpPutJsonAsync<Terminal, Terminal>(_locationClient, requestUriBuilder, terminal, accessToken).ConfigureAwait(false);
 		}
 		
 		private static void ValidateIftaReportParams(ApiQueryParams apiQueryParams)
@@ -86,7 +86,7 @@ namespace Meldera.Extensibility.ApiClient
 		{
 			ValidateIftaReportParams(apiQueryParams);
 			var requestUriBuilder = new ApiUriBuilder {Path = "IftaReport", QueryParams = apiQueryParams};
-			return await ApiHelpers.HttpGetJsonAsync<IftaRow[]>(_locationClient, requestUriBuilder, accessToken);
+			return await ApiHelpers.HttpGetJsonAsync<IftaRow[]>(_locationClient, requestUriBuilder, accessToken).ConfigureAwait(false);
 		}
 		
 		/// <summary>
@@ -98,7 +98,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async Task<Driver> GetDriverAsync(long driverId, ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
 			var requestUriBuilder = new ApiUriBuilder {Path = "Drivers/" + driverId, QueryParams = apiQueryParams};
-			return await ApiHelpers.HttpGetJsonAsync<Driver>(_locationClient, requestUriBuilder, accessToken);
+			return await ApiHelpers.HttpGetJsonAsync<Driver>(_locationClient, requestUriBuilder, accessToken).ConfigureAwait(false);
 		}
 
 		/// <summary>
@@ -109,7 +109,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async Task<Driver[]> GetDriversAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
 			var requestUriBuilder = new ApiUriBuilder {Path = "Drivers", QueryParams = apiQueryParams};
-			return await ApiHelpers.HttpGetJsonAsync<Driver[]>(_locationClient, requestUriBuilder, accessToken);
+			return await ApiHelpers.HttpGetJsonAsync<Driver[]>(_locationClient, requestUriBuilder, accessToken).ConfigureAwait(false);
 		}
 		
 		/// <summary>
@@ -132,7 +132,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async Task<DriverLog> GetDriverLogAsync(long driverLogId, ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
 			var requestUriBuilder = new ApiUriBuilder {Path = "DriverLogs/" + driverLogId, QueryParams = apiQueryParams};
-			return await ApiHelpers.HttpGetJsonAsync<DriverLog>(_locationClient, requestUriBuilder, accessToken);
+			return await ApiHelpers.HttpGetJsonAsync<DriverLog>(_locationClient, requestUriBuilder, accessToken).ConfigureAwait(false);
 		}
 		
 		/// <summary>
@@ -174,7 +174,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async Task<DriverLog[]> GetDriverLogsLatestAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
 			var requestUriBuilder = new ApiUriBuilder {Path = "DriverLogs/Latest", QueryParams = apiQueryParams};
-			return await ApiHelpers.HttpGetJsonAsync<DriverLog[]>(_locationClient, requestUriBuilder, accessToken);
+			return await ApiHelpers.HttpGetJsonAsync<DriverLog[]>(_locationClient, requestUriBuilder, accessToken).ConfigureAwait(false);
 		}
 
 		/// <summary>
@@ -333,7 +333,7 @@ namespace Meldera.Extensibility.ApiClient
 		public async Task<AssetAttribute[]> GetAssetsAttributesAsync(ApiQueryParams apiQueryParams = null, string accessToken = null)
 		{
 			var requestUriBuilder = new ApiUriBuilder {Path = "AssetAttributes", QueryParams = apiQueryParams};
-			return await ApiHelpers.HttpGetJsonAsync<AssetAttribute[]>(_locationClient, requestUriBuilder, accessToken);
+			return await ApiHelpers.HttpGetJsonAsync<AssetAttribute[]>(_locationClient, requestUriBuilder, accessToken).ConfigureAwait(false);
 		}
 
 		/// <summary>

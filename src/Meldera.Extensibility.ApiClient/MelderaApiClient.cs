@@ -27,7 +27,7 @@ namespace Meldera.Extensibility.ApiClient
         {
             var url = GetUrl(ApiMethods.DriverLog);
 
-            await PostAsync<ApiStatusResult>(accessToken, url, newDriverLog);
+            await PostAsync<ApiStatusResult>(accessToken, url, newDriverLog).ConfigureAwait(false);
         }
         #endregion Driver Logs
 
@@ -44,7 +44,7 @@ namespace Meldera.Extensibility.ApiClient
         {
             ValidateIftaReportParams(apiQueryParams);
             var url = GetUrl(ApiMethods.GetIftaReport, apiQueryParams);
-            return await GetAsync<IftaRow[]>(accessToken, url, null, apiQueryParams);
+            return await GetAsync<IftaRow[]>(accessToken, url, null, apiQueryParams).ConfigureAwait(false);
         }
 
         #endregion IFTA Reports
@@ -63,7 +63,7 @@ namespace Meldera.Extensibility.ApiClient
         {
             var url = GetUrl(ApiMethods.Terminals, apiQueryParams);
             apiQueryParams = GetTerminalPrepareQueryParams(serialNo, apiQueryParams);
-            return await GetAsync<Terminal>(accessToken, url, null, apiQueryParams);
+            return await GetAsync<Terminal>(accessToken, url, null, apiQueryParams).ConfigureAwait(false);
         }
 
         #endregion Terminal

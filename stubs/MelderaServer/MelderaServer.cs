@@ -37,7 +37,7 @@ namespace Meldera.Stubs
         private readonly Dictionary<string, List<JsonObject>> _store = new Dictionary<string, List<JsonObject>>();
         private readonly Dictionary<string, Grant> _accessTokens = new Dictionary<string, Grant>();
         private readonly Dictionary<string, Grant> _refreshTokens = new Dictionary<string, Grant>();
-        private readonly HashSet<string> _codes = new HashSet<string>();
+        private readonly Dictionary<string, string> _codes = new Dictionary<string, string>();
         private long _lastId;
 
         public MelderaServer(string address, string clientId, string clientSecret)
@@ -130,7 +130,7 @@ namespace Meldera.Stubs
                     return Error("invalid_client");
 
                 var code = NewToken();
-                _codes.Add(code);
+                _codes.Add(code, redirect);
                 var state = request.QueryString["state"];
                 return new Answer(302, "{}",
                     redirect + (redirect.Contains('?') ? "&" : "?") + "code=" + code + (state == null ? "" : "&state=" + Uri.EscapeDataString(state)));
@@ -158,7 +158,7 @@ namespace Meldera.Stubs
                 case "client_credentials":
                     return Issue(new Grant { GrantType = "client_credentials", Scope = form["scope"] });
                 case "authorization_code":
-                    return _codes.Remove(form["code"] ?? "") ? Issue(new Grant { GrantType = "authorization_code" }) : Error("invalid_grant");
+                    return _codes.Remove(form["code"] ?? "", out var codeRedirect) && codeRedirect == form["redirect_uri"] ? Issue(new Grant { GrantType = "authorization_code" }) : Error("invalid_grant");
                 case "refresh_token":
                     var refreshToken = form["refresh_token"] ?? "";
                     if (!_refreshTokens.TryGetValue(refreshToken, out var refreshed) || refreshed.Revoked)

@@ -50,6 +50,22 @@ namespace Meldera.Extensibility.ApiClient.Tests
         }
 
         [Fact]
+        public async Task CallsCompleteWhileTheCallerBlocksItsThread()
+        {
+            var (client, token) = await SignInAsync();
+            Assert.True(CompletesWhileTheCallerBlocks(() => client.CreateAssetAsync(new Asset { Name = "blocked" }, token)));
+            Assert.True(CompletesWhileTheCallerBlocks(() => client.GetAssetsAsync(token, null)));
+            Assert.True(CompletesWhileTheCallerBlocks(() => client.GetAllDriverAttributesAsync(null, token)));
+            Assert.True(CompletesWhileTheCallerBlocks(() => client.GetGeofenceAttributeAsync(token, 1, 1)));
+            Assert.True(CompletesWhileTheCallerBlocks(() => client.AddDriverLogAsync(new DriverLog { DriverStatus = "OnDuty" }, token)));
+            Assert.True(CompletesWhileTheCallerBlocks(() => client.GetPrivileges(token)));
+            Assert.True(CompletesWhileTheCallerBlocks(() => client.GetDriversAsync(null, token)));
+
+            client.EnableAutomaticTokensManagement(new MemoryTokensStorage());
+            Assert.True(CompletesWhileTheCallerBlocks(() => client.GetAutomaticAccessTokenAsync()));
+        }
+
+        [Fact]
         public async Task NotFoundIsReadAsNullOrAnEmptyArray()
         {
             var (client, token) = await SignInAsync();

@@ -72,13 +72,14 @@ namespace Meldera.Extensibility.ApiClient.Tests
         /// </summary>
         public static async Task<MelderaAccessToken> AuthorizeAsync(MelderaApiClient external)
         {
+            const string callback = "http://localhost/callback?app=fleet&lang=en";
             using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-            var authorizationUrl = external.GetUserAuthorizationUrl("http://localhost/callback", "state-1");
+            var authorizationUrl = external.GetUserAuthorizationUrl(callback, "state-1");
             var redirect = HttpUtility.ParseQueryString((await http.GetAsync(authorizationUrl)).Headers.Location.Query);
             if (redirect["state"] != "state-1")
                 throw new InvalidOperationException("The authorization address lost the request state");
 
-            return await external.GetAccessTokenByAuthorizationCodeAsync(redirect["code"], "http://localhost/callback");
+            return await external.GetAccessTokenByAuthorizationCodeAsync(redirect["code"], callback);
         }
 
         /// <summary>
@@ -87,6 +88,31 @@ namespace Meldera.Extensibility.ApiClient.Tests
         public static async Task<T> SeedAsync<T>(MelderaApiClient client, string token, string path, T entity)
         {
             return SimpleJson.DeserializeObject<T>(await client.PostAsync(token, Address + "api/" + path, (object)entity));
+        }
+
+        /// <summary>
+        /// Calls from a single-threaded context whose thread then blocks on the call, as a UI thread does; work posted
+        /// back to that context never runs. Tells whether the call completed all the same.
+        /// </summary>
+        public static bool CompletesWhileTheCallerBlocks(Func<Task> call)
+        {
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new BlockedContext());
+            try
+            {
+                return call().Wait(TimeSpan.FromSeconds(10));
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        private sealed class BlockedContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state)
+            {
+            }
         }
 
         public sealed class MemoryTokensStorage : ITokensStorage

@@ -25,7 +25,7 @@ namespace Meldera.Extensibility.ApiClient.Utilities
 
         public async Task<Releaser> LockAsync()
         {
-            await _semaphore.WaitAsync();
+            await _semaphore.WaitAsync().ConfigureAwait(false);
 
             return new Releaser(this);
         }
